@@ -5,6 +5,7 @@ using System.Windows.Media.Effects;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 using System.Windows.Diagnostics;
+using ManyMeters.Helpers;
 
 namespace ManyMeters.Controls
 {
@@ -773,7 +774,11 @@ namespace ManyMeters.Controls
             AddEllipse(MercuryDesign, MercuryShaftCore = new SolidColorBrush());
 
             UnavailableLabel = AddText(root);
+            UnavailableLabel.Text = LocalizationHelper.GetString("LabelUnavailable");
+            UnavailableLabel.Visibility = Visibility.Collapsed;
             UnlicensedLabel = AddText(root);
+            UnlicensedLabel.Text = LocalizationHelper.GetString("LabelUnlicensed");
+            UnlicensedLabel.Visibility = Visibility.Collapsed;
             UnlicensedLabel.MouseLeftButtonDown += UnlicensedLabel_MouseLeftButtonDown;
 
             Content = root;

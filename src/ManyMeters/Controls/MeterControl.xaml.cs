@@ -448,6 +448,13 @@ namespace ManyMeters.Controls
         private readonly System.Collections.Generic.Dictionary<MeterDesignType, ExtraShadowSet> _extraShadows = new();
         private double _lastArcEndAngle = double.NaN;
         private double _lastRenderedAngle = double.NaN;
+        private double _targetValue;
+        private double _currentValue;
+        // Starts as no design, so that the first SwitchDesign always shows one
+        private MeterDesignType _currentVisibleDesign = (MeterDesignType)(-1);
+        private bool _initialUnloadDone;
+        private Dictionary<MeterDesignType, (System.Windows.Shapes.Path Main, System.Windows.Shapes.Path Shadow1, System.Windows.Shapes.Path Shadow2)>? _needlePaths;
+        private Dictionary<MeterDesignType, DesignVisualSet>? _designVisuals;
 
         private readonly Dictionary<MeterDesignType, List<UIElement>> _detachedChildren = new();
 

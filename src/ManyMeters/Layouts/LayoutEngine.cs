@@ -64,7 +64,7 @@ public class LayoutEngine : ILayoutEngine
     {
         var positions = new List<Point>(meterCount);
 
-        if (direction == LayoutDirection.RowBased)
+        if (direction == LayoutDirection.Horizontal)
         {
             // 横方向優先: 行×列
             var rows = (meterCount + columns - 1) / columns;
@@ -112,7 +112,7 @@ public class LayoutEngine : ILayoutEngine
         var positions = new List<Point>(meterCount);
         const double massPulling = 0.85;
 
-        if (direction == LayoutDirection.RowBased)
+        if (direction == LayoutDirection.Horizontal)
         {
             var rows = (meterCount + columns - 1) / columns;
             int count = 0;
@@ -159,7 +159,7 @@ public class LayoutEngine : ILayoutEngine
         const double massPulling = 0.85;
         var halfSize = meterSize / 2;
 
-        if (direction == LayoutDirection.RowBased)
+        if (direction == LayoutDirection.Horizontal)
         {
             var rows = (meterCount + columns - 1) / columns;
             int count = 0;
@@ -206,7 +206,7 @@ public class LayoutEngine : ILayoutEngine
     // ウィンドウサイズ計算メソッド
     private Size CalculateNormalSize(LayoutDirection direction, int columns, int meterCount, double meterSize)
     {
-        if (direction == LayoutDirection.RowBased)
+        if (direction == LayoutDirection.Horizontal)
         {
             var rows = (meterCount + columns - 1) / columns;
             double totalWidth = 0;
@@ -246,7 +246,7 @@ public class LayoutEngine : ILayoutEngine
     {
         const double massPulling = 0.85;
 
-        if (direction == LayoutDirection.RowBased)
+        if (direction == LayoutDirection.Horizontal)
         {
             var rows = (meterCount + columns - 1) / columns;
             double totalWidth = 0;
@@ -289,7 +289,7 @@ public class LayoutEngine : ILayoutEngine
         const double massPulling = 0.85;
         var halfSize = meterSize / 2;
 
-        if (direction == LayoutDirection.RowBased)
+        if (direction == LayoutDirection.Horizontal)
         {
             var rows = (meterCount + columns - 1) / columns;
             double totalWidth = 0;

@@ -2,7 +2,7 @@ using System.Windows.Media;
 
 namespace ManyMeters.Models;
 
-public class MeterConfiguration
+public partial class MeterConfiguration
 {
     // メーター識別
     public bool IsEnabled { get; set; } = true;

@@ -3,7 +3,7 @@ namespace ManyMeters.Services;
 public interface IStartupService
 {
     bool IsRegistered { get; }
-    Task<(bool Ok, string? Error)> RegisterAsync();
-    Task<(bool Ok, string? Error)> UnregisterAsync();
+    Task<(bool Success, string Message)> RegisterAsync();
+    Task<(bool Success, string Message)> UnregisterAsync();
     void RepairIfNeeded();
 }

@@ -151,6 +151,7 @@ public partial class MeterConfigViewModel : ObservableObject
         ValuePositionY = configuration.ValuePositionY;
         ValueSize = configuration.ValueSize;
         ShowRawValue = configuration.ShowRawValue;
+        SelectedColorPreset = configuration.SelectedColorPreset;
 
         // Update MetricName
         UpdateMetricName();
@@ -252,6 +253,8 @@ public partial class MeterConfigViewModel : ObservableObject
 
     partial void OnSelectedColorPresetChanged(ColorPresetType value)
     {
+        Configuration.SelectedColorPreset = value;
+        if (_isInitializing) return;
         var settingsService = App.Current.Services.GetService(typeof(ISettingsService)) as ISettingsService;
         if (settingsService != null)
         {
