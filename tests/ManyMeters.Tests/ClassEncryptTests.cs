@@ -5,37 +5,33 @@ using Xunit;
 namespace ManyMeters.Tests;
 
 /// <summary>
-/// The licence key's cipher, as LicenseService uses it: a key is enciphered under the product name,
-/// and license.dat holds that key enciphered again under the computer's name.
+/// The licence key's cipher (ClassEncrypt), under keys other than the product name: no text here
+/// deciphers under "ManyMeters", so none of them registers a licence.
 /// </summary>
 public class ClassEncryptTests
 {
-    private const string ProductName = "ManyMeters";     // longer than DES's 8 bytes: XOR-folded
-    private const string ComputerName = "PC1";           // shorter: zero-padded
+    private const string LongKey = "MeterGadget";        // longer than DES's 8 bytes: XOR-folded
+    private const string ShortKey = "PC1";               // shorter: zero-padded
     private const string PlainText = "MM-2026-ABCD-EFGH";
-    private const string LicenseKey = "4i6orhujfw4y/mxFRn/aUAJ2+2pZ5gPJ";
-    private const string StoredCipher = "Edd/3y5CIbeYUGdlzjFkV6alxU9APfZDDS7qYbimqK6UTC4Sd/7TPg==";
+    private const string LongKeyCipher = "YgQclodqSKWf5Fp8Ow+bJ79MaoOLNYcU";
+    private const string ShortKeyCipher = "XUM7r9pCnMr0YZ77RhmnGY8kDPItYOkZ";
 
-    [Fact]
-    public void KeyEncipheredUnderProductNameDeciphersBack()
+    [Theory]
+    [InlineData(LongKey, LongKeyCipher)]
+    [InlineData(ShortKey, ShortKeyCipher)]
+    public void TextRoundTripsUnderItsKey(string key, string cipherText)
     {
-        Assert.Equal(LicenseKey, ClassEncrypt.EncryptString(PlainText, ProductName));
-        Assert.Equal(PlainText, ClassEncrypt.DecryptString(LicenseKey, ProductName));
-    }
-
-    [Fact]
-    public void PerComputerCipherUnderShortNameRoundTrips()
-    {
-        Assert.Equal(StoredCipher, ClassEncrypt.EncryptString(LicenseKey, ComputerName));
-        Assert.Equal(LicenseKey, ClassEncrypt.DecryptString(StoredCipher, ComputerName));
+        Assert.Equal(cipherText, ClassEncrypt.EncryptString(PlainText, key));
+        Assert.Equal(PlainText, ClassEncrypt.DecryptString(cipherText, key));
     }
 
     [Theory]
-    [InlineData(LicenseKey, "ManyMeterz")]                         // wrong key, differing only past the 8th byte
-    [InlineData(LicenseKey, "PC1")]                                // wrong key
-    [InlineData("4i6orhujfw4y/mxFRn/aUAJ2+2pZ5gPK", ProductName)]  // damaged text
-    [InlineData("not a licence key", ProductName)]                 // not Base64
-    public void WrongKeyOrDamagedTextDoesNotGiveKeyBack(string cipherText, string key)
+    [InlineData(LongKeyCipher, "MeterGadgez")]                      // differs only past the 8th byte
+    [InlineData(LongKeyCipher, ShortKey)]                           // wrong key
+    [InlineData(LongKeyCipher, "ManyMeters")]                       // the product name: a licence is refused
+    [InlineData("YgQclodqSKWf5Fp8Ow+bJ79MaoOLNYcV", LongKey)]       // damaged text
+    [InlineData("not a licence key", LongKey)]                      // not Base64
+    public void WrongKeyOrDamagedTextDoesNotGiveTextBack(string cipherText, string key)
     {
         string? result;
         try
