@@ -264,6 +264,8 @@ public partial class MeterControl : UserControl
             double innerAngle = startAngle + segStartVal / 100.0 * sweep;
             double outerAngle = startAngle + segEndVal / 100.0 * sweep;
             paths[i].Data = BuildArcGeometry(innerAngle, outerAngle, 42);
+            paths[i].Stroke = new SolidColorBrush(RainbowColors[i]);
+            paths[i].StrokeThickness = 3;
         }
     }
 

@@ -344,7 +344,7 @@ namespace ManyMeters.Controls
             ClassicShadowCanvas1 = AddShadowNeedle(ClassicDesign, out ClassicNeedleShadow1, out ClassicNeedleRotationShadow1);
             ClassicNeedleMain = AddNeedle(ClassicDesign, Linear(ClassicNeedleGradient0 = new GradientStop(), ClassicNeedleGradient1 = new GradientStop(), ClassicNeedleGradient2 = new GradientStop(), ClassicNeedleGradient3 = new GradientStop()), null, out ClassicNeedleRotation);
             ClassicShaftOuter = AddEllipse(ClassicDesign, Radial(ClassicShaftOuterHighlight = new GradientStop(), ClassicShaftOuterMid = new GradientStop(), ClassicShaftOuterEdge = new GradientStop()));
-            AddEllipse(ClassicDesign, Radial(ClassicShaftInner = new GradientStop(), ClassicShaftShadow = new GradientStop()));
+            AddEllipse(ClassicDesign, Radial(ClassicShaftInner = new GradientStop(), ClassicShaftShadow = new GradientStop()), size: 8);
             AddEllipse(ClassicDesign, null, Linear(ClassicBorderGradient1 = new GradientStop(), ClassicBorderGradient2 = new GradientStop(), ClassicBorderGradient3 = new GradientStop(), ClassicBorderGradient4 = new GradientStop()));
 
             ModernDesign = AddDesign(root);
@@ -376,7 +376,7 @@ namespace ManyMeters.Controls
             ClassicCustomShadowCanvas1 = AddShadowNeedle(ClassicCustomDesign, out ClassicCustomNeedleShadow1, out ClassicCustomNeedleRotationShadow1);
             ClassicCustomNeedleMain = AddNeedle(ClassicCustomDesign, Linear(ClassicCustomNeedleGradient0 = new GradientStop(), ClassicCustomNeedleGradient1 = new GradientStop(), ClassicCustomNeedleGradient2 = new GradientStop(), ClassicCustomNeedleGradient3 = new GradientStop()), null, out ClassicCustomNeedleRotation);
             ClassicCustomShaftOuter = AddEllipse(ClassicCustomDesign, null);
-            AddEllipse(ClassicCustomDesign, Radial(ClassicCustomShaftInner = new GradientStop(), ClassicCustomShaftShadow = new GradientStop()));
+            AddEllipse(ClassicCustomDesign, Radial(ClassicCustomShaftInner = new GradientStop(), ClassicCustomShaftShadow = new GradientStop()), size: 8);
             AddEllipse(ClassicCustomDesign, null, Linear(ClassicCustomBorderGradient1 = new GradientStop(), ClassicCustomBorderGradient2 = new GradientStop(), ClassicCustomBorderGradient3 = new GradientStop(), ClassicCustomBorderGradient4 = new GradientStop()));
 
             NeonDesign = AddDesign(root);
@@ -393,7 +393,7 @@ namespace ManyMeters.Controls
             NeonShadowCanvas2 = AddShadowNeedle(NeonDesign, out NeonNeedleShadow2, out NeonNeedleRotationShadow2);
             NeonShadowCanvas1 = AddShadowNeedle(NeonDesign, out NeonNeedleShadow1, out NeonNeedleRotationShadow1);
             NeonNeedleMain = AddNeedle(NeonDesign, NeonNeedleColor = new SolidColorBrush(), NeonNeedleBorder = new SolidColorBrush(), out NeonNeedleRotation);
-            AddEllipse(NeonDesign, Radial(NeonShaftInner = new GradientStop(), NeonShaftOuter = new GradientStop()));
+            AddEllipse(NeonDesign, Radial(NeonShaftInner = new GradientStop(), NeonShaftOuter = new GradientStop()), size: 8);
 
             GaugeDesign = AddDesign(root);
             AddEllipse(GaugeDesign, Radial(GaugeGradientCenter = new GradientStop(), GaugeGradientMid = new GradientStop(), GaugeGradientEdge = new GradientStop()));
@@ -404,7 +404,7 @@ namespace ManyMeters.Controls
             GaugeShadowCanvas2 = AddShadowNeedle(GaugeDesign, out GaugeNeedleShadow2, out GaugeNeedleRotationShadow2);
             GaugeShadowCanvas1 = AddShadowNeedle(GaugeDesign, out GaugeNeedleShadow1, out GaugeNeedleRotationShadow1);
             GaugeNeedleMain = AddNeedle(GaugeDesign, Linear(GaugeNeedleGradient1 = new GradientStop(), GaugeNeedleGradient2 = new GradientStop(), GaugeNeedleGradient3 = new GradientStop(), GaugeNeedleGradient4 = new GradientStop()), GaugeNeedleBorder = new SolidColorBrush(), out GaugeNeedleRotation);
-            AddEllipse(GaugeDesign, Radial(GaugeShaftCenter = new GradientStop(), GaugeShaftEdge = new GradientStop()));
+            AddEllipse(GaugeDesign, Radial(GaugeShaftCenter = new GradientStop(), GaugeShaftEdge = new GradientStop()), size: 8);
 
             SportDesign = AddDesign(root);
             SportBackground = AddEllipse(SportDesign, null);
@@ -417,7 +417,7 @@ namespace ManyMeters.Controls
             SportShadowCanvas2 = AddShadowNeedle(SportDesign, out SportNeedleShadow2, out SportNeedleRotationShadow2);
             SportShadowCanvas1 = AddShadowNeedle(SportDesign, out SportNeedleShadow1, out SportNeedleRotationShadow1);
             SportNeedleMain = AddNeedle(SportDesign, Linear(SportNeedleGradient1 = new GradientStop(), SportNeedleGradient2 = new GradientStop(), SportNeedleGradient3 = new GradientStop()), SportNeedleBorder = new SolidColorBrush(), out SportNeedleRotation);
-            AddEllipse(SportDesign, Radial(SportShaftCenter = new GradientStop(), SportShaftEdge = new GradientStop()), SportShaftBorder = new SolidColorBrush());
+            AddEllipse(SportDesign, Radial(SportShaftCenter = new GradientStop(), SportShaftEdge = new GradientStop()), SportShaftBorder = new SolidColorBrush(), size: 8);
 
             RetroDesign = AddDesign(root);
             AddEllipse(RetroDesign, null, RetroGlow = new SolidColorBrush());
@@ -487,7 +487,7 @@ namespace ManyMeters.Controls
             PlasmaShadowCanvas2 = AddShadowNeedle(PlasmaDesign, out PlasmaNeedleShadow2, out PlasmaNeedleRotationShadow2);
             PlasmaShadowCanvas1 = AddShadowNeedle(PlasmaDesign, out PlasmaNeedleShadow1, out PlasmaNeedleRotationShadow1);
             PlasmaNeedleMain = AddNeedle(PlasmaDesign, PlasmaNeedleColor = new SolidColorBrush(), PlasmaNeedleBorder = new SolidColorBrush(), out PlasmaNeedleRotation);
-            AddEllipse(PlasmaDesign, Radial(PlasmaShaftInner = new GradientStop(), PlasmaShaftOuter = new GradientStop()));
+            AddEllipse(PlasmaDesign, Radial(PlasmaShaftInner = new GradientStop(), PlasmaShaftOuter = new GradientStop()), size: 8);
 
             TitaniumDesign = AddDesign(root);
             AddEllipse(TitaniumDesign, Radial(TitaniumGradientCenter = new GradientStop(), TitaniumGradientMid = new GradientStop(), TitaniumGradientEdge = new GradientStop()));
@@ -557,7 +557,7 @@ namespace ManyMeters.Controls
             PhantomShadowCanvas2 = AddShadowNeedle(PhantomDesign, out PhantomNeedleShadow2, out PhantomNeedleRotationShadow2);
             PhantomShadowCanvas1 = AddShadowNeedle(PhantomDesign, out PhantomNeedleShadow1, out PhantomNeedleRotationShadow1);
             PhantomNeedleMain = AddNeedle(PhantomDesign, PhantomNeedleColor = new SolidColorBrush(), PhantomNeedleBorderBrush = new SolidColorBrush(), out PhantomNeedleRotation);
-            AddEllipse(PhantomDesign, Radial(PhantomShaftInner = new GradientStop(), PhantomShaftOuter = new GradientStop()));
+            AddEllipse(PhantomDesign, Radial(PhantomShaftInner = new GradientStop(), PhantomShaftOuter = new GradientStop()), size: 8);
 
             QuantumDesign = AddDesign(root);
             AddEllipse(QuantumDesign, Radial(QuantumGradientCenter = new GradientStop(), QuantumGradientMid = new GradientStop(), QuantumGradientEdge = new GradientStop()));
@@ -571,8 +571,8 @@ namespace ManyMeters.Controls
             QuantumShadowCanvas2 = AddShadowNeedle(QuantumDesign, out QuantumNeedleShadow2, out QuantumNeedleRotationShadow2);
             QuantumShadowCanvas1 = AddShadowNeedle(QuantumDesign, out QuantumNeedleShadow1, out QuantumNeedleRotationShadow1);
             QuantumNeedleMain = AddNeedle(QuantumDesign, Linear(QuantumNeedleGradient1 = new GradientStop(), QuantumNeedleGradient2 = new GradientStop(), QuantumNeedleGradient3 = new GradientStop()), null, out QuantumNeedleRotation);
-            AddEllipse(QuantumDesign, QuantumShaftFill = new SolidColorBrush(), QuantumShaftStroke = new SolidColorBrush());
-            AddEllipse(QuantumDesign, QuantumShaftCore = new SolidColorBrush());
+            AddEllipse(QuantumDesign, QuantumShaftFill = new SolidColorBrush(), QuantumShaftStroke = new SolidColorBrush(), size: 8);
+            AddEllipse(QuantumDesign, QuantumShaftCore = new SolidColorBrush(), size: 4);
 
             OrigamiDesign = AddDesign(root);
             AddEllipse(OrigamiDesign, Radial(OrigamiGradientCenter = new GradientStop(), OrigamiGradientEdge = new GradientStop()));
@@ -587,8 +587,8 @@ namespace ManyMeters.Controls
             OrigamiShadowCanvas2 = AddShadowNeedle(OrigamiDesign, out OrigamiNeedleShadow2, out OrigamiNeedleRotationShadow2);
             OrigamiShadowCanvas1 = AddShadowNeedle(OrigamiDesign, out OrigamiNeedleShadow1, out OrigamiNeedleRotationShadow1);
             OrigamiNeedleMain = AddNeedle(OrigamiDesign, Linear(OrigamiNeedleGradient1 = new GradientStop(), OrigamiNeedleGradient2 = new GradientStop(), OrigamiNeedleGradient3 = new GradientStop()), OrigamiNeedleStroke = new SolidColorBrush(), out OrigamiNeedleRotation);
-            AddEllipse(OrigamiDesign, OrigamiShaftFill = new SolidColorBrush(), OrigamiShaftStroke = new SolidColorBrush());
-            AddEllipse(OrigamiDesign, OrigamiShaftCore = new SolidColorBrush());
+            AddEllipse(OrigamiDesign, OrigamiShaftFill = new SolidColorBrush(), OrigamiShaftStroke = new SolidColorBrush(), size: 8);
+            AddEllipse(OrigamiDesign, OrigamiShaftCore = new SolidColorBrush(), size: 4);
 
             AuroraDesign = AddDesign(root);
             AddEllipse(AuroraDesign, Radial(AuroraGradientCenter = new GradientStop(), AuroraGradientMid = new GradientStop(), AuroraGradientEdge = new GradientStop()));
@@ -603,8 +603,8 @@ namespace ManyMeters.Controls
             AuroraShadowCanvas2 = AddShadowNeedle(AuroraDesign, out AuroraNeedleShadow2, out AuroraNeedleRotationShadow2);
             AuroraShadowCanvas1 = AddShadowNeedle(AuroraDesign, out AuroraNeedleShadow1, out AuroraNeedleRotationShadow1);
             AuroraNeedleMain = AddNeedle(AuroraDesign, Linear(AuroraNeedleGradient1 = new GradientStop(), AuroraNeedleGradient2 = new GradientStop(), AuroraNeedleGradient3 = new GradientStop()), null, out AuroraNeedleRotation);
-            AddEllipse(AuroraDesign, AuroraShaftFill = new SolidColorBrush());
-            AddEllipse(AuroraDesign, AuroraShaftCore = new SolidColorBrush());
+            AddEllipse(AuroraDesign, AuroraShaftFill = new SolidColorBrush(), size: 8);
+            AddEllipse(AuroraDesign, AuroraShaftCore = new SolidColorBrush(), size: 4);
 
             BioluminescentDesign = AddDesign(root);
             AddEllipse(BioluminescentDesign, Radial(BioGradientCenter = new GradientStop(), BioGradientMid = new GradientStop(), BioGradientEdge = new GradientStop()));
@@ -619,8 +619,8 @@ namespace ManyMeters.Controls
             BioluminescentShadowCanvas2 = AddShadowNeedle(BioluminescentDesign, out BioluminescentNeedleShadow2, out BioluminescentNeedleRotationShadow2);
             BioluminescentShadowCanvas1 = AddShadowNeedle(BioluminescentDesign, out BioluminescentNeedleShadow1, out BioluminescentNeedleRotationShadow1);
             BioluminescentNeedleMain = AddNeedle(BioluminescentDesign, Linear(BioNeedleGradient1 = new GradientStop(), BioNeedleGradient2 = new GradientStop(), BioNeedleGradient3 = new GradientStop()), null, out BioluminescentNeedleRotation);
-            AddEllipse(BioluminescentDesign, BioShaftFill = new SolidColorBrush(), BioShaftStroke = new SolidColorBrush());
-            AddEllipse(BioluminescentDesign, BioShaftCore = new SolidColorBrush());
+            AddEllipse(BioluminescentDesign, BioShaftFill = new SolidColorBrush(), BioShaftStroke = new SolidColorBrush(), size: 8);
+            AddEllipse(BioluminescentDesign, BioShaftCore = new SolidColorBrush(), size: 4);
 
             SolarFlareDesign = AddDesign(root);
             AddEllipse(SolarFlareDesign, Radial(SolarGradientCenter = new GradientStop(), SolarGradientMid = new GradientStop(), SolarGradientEdge = new GradientStop()));
@@ -634,8 +634,8 @@ namespace ManyMeters.Controls
             SolarFlareShadowCanvas2 = AddShadowNeedle(SolarFlareDesign, out SolarFlareNeedleShadow2, out SolarFlareNeedleRotationShadow2);
             SolarFlareShadowCanvas1 = AddShadowNeedle(SolarFlareDesign, out SolarFlareNeedleShadow1, out SolarFlareNeedleRotationShadow1);
             SolarFlareNeedleMain = AddNeedle(SolarFlareDesign, Linear(SolarNeedleGradient1 = new GradientStop(), SolarNeedleGradient2 = new GradientStop(), SolarNeedleGradient3 = new GradientStop()), null, out SolarFlareNeedleRotation);
-            AddEllipse(SolarFlareDesign, SolarShaftFill = new SolidColorBrush(), SolarShaftStroke = new SolidColorBrush());
-            AddEllipse(SolarFlareDesign, SolarShaftCore = new SolidColorBrush());
+            AddEllipse(SolarFlareDesign, SolarShaftFill = new SolidColorBrush(), SolarShaftStroke = new SolidColorBrush(), size: 8);
+            AddEllipse(SolarFlareDesign, SolarShaftCore = new SolidColorBrush(), size: 4);
 
             RainbowDesign = AddDesign(root);
             AddEllipse(RainbowDesign, Radial(RainbowGradientCenter = new GradientStop(), RainbowGradientEdge = new GradientStop()), RainbowBorder = new SolidColorBrush());
@@ -653,7 +653,7 @@ namespace ManyMeters.Controls
             RainbowShadowCanvas2 = AddShadowNeedle(RainbowDesign, out RainbowNeedleShadow2, out RainbowNeedleRotationShadow2);
             RainbowShadowCanvas1 = AddShadowNeedle(RainbowDesign, out RainbowNeedleShadow1, out RainbowNeedleRotationShadow1);
             RainbowNeedleMain = AddNeedle(RainbowDesign, Linear(RainbowNeedleGradient1 = new GradientStop(), RainbowNeedleGradient2 = new GradientStop()), null, out RainbowNeedleRotation);
-            AddEllipse(RainbowDesign, RainbowShaftFill = new SolidColorBrush(), RainbowShaftStroke = new SolidColorBrush());
+            AddEllipse(RainbowDesign, RainbowShaftFill = new SolidColorBrush(), RainbowShaftStroke = new SolidColorBrush(), size: 8);
 
             VUDesign = AddDesign(root);
             AddEllipse(VUDesign, Linear(VUBezelTop = new GradientStop(), VUBezelMid = new GradientStop(), VUBezelBottom = new GradientStop()));
@@ -666,7 +666,7 @@ namespace ManyMeters.Controls
             VUShadowCanvas2 = AddShadowNeedle(VUDesign, out VUNeedleShadow2, out VUNeedleRotationShadow2);
             VUShadowCanvas1 = AddShadowNeedle(VUDesign, out VUNeedleShadow1, out VUNeedleRotationShadow1);
             VUNeedleMain = AddNeedle(VUDesign, VUNeedleColor = new SolidColorBrush(), VUNeedleStroke = new SolidColorBrush(), out VUNeedleRotation);
-            AddEllipse(VUDesign, VUShaftFill = new SolidColorBrush());
+            AddEllipse(VUDesign, VUShaftFill = new SolidColorBrush(), size: 8);
 
             AviationDesign = AddDesign(root);
             AddEllipse(AviationDesign, Linear(AviationBezelTop = new GradientStop(), AviationBezelBottom = new GradientStop()));
@@ -679,7 +679,7 @@ namespace ManyMeters.Controls
             AviationShadowCanvas2 = AddShadowNeedle(AviationDesign, out AviationNeedleShadow2, out AviationNeedleRotationShadow2);
             AviationShadowCanvas1 = AddShadowNeedle(AviationDesign, out AviationNeedleShadow1, out AviationNeedleRotationShadow1);
             AviationNeedleMain = AddNeedle(AviationDesign, AviationNeedleColor = new SolidColorBrush(), null, out AviationNeedleRotation);
-            AddEllipse(AviationDesign, AviationShaftFill = new SolidColorBrush());
+            AddEllipse(AviationDesign, AviationShaftFill = new SolidColorBrush(), size: 8);
 
             TachometerDesign = AddDesign(root);
             AddEllipse(TachometerDesign, Linear(TachoBezelTop = new GradientStop(), TachoBezelMid = new GradientStop(), TachoBezelBottom = new GradientStop()));
@@ -690,7 +690,7 @@ namespace ManyMeters.Controls
             TachometerShadowCanvas2 = AddShadowNeedle(TachometerDesign, out TachometerNeedleShadow2, out TachometerNeedleRotationShadow2);
             TachometerShadowCanvas1 = AddShadowNeedle(TachometerDesign, out TachometerNeedleShadow1, out TachometerNeedleRotationShadow1);
             TachometerNeedleMain = AddNeedle(TachometerDesign, Linear(TachoNeedleGradient1 = new GradientStop(), TachoNeedleGradient2 = new GradientStop(), TachoNeedleGradient3 = new GradientStop()), null, out TachometerNeedleRotation);
-            AddEllipse(TachometerDesign, TachoShaftFill = new SolidColorBrush(), TachoShaftStroke = new SolidColorBrush());
+            AddEllipse(TachometerDesign, TachoShaftFill = new SolidColorBrush(), TachoShaftStroke = new SolidColorBrush(), size: 8);
 
             PressureDesign = AddDesign(root);
             AddEllipse(PressureDesign, Radial(PressureBezelInner = new GradientStop(), PressureBezelMid = new GradientStop(), PressureBezelOuter = new GradientStop()));
@@ -701,7 +701,7 @@ namespace ManyMeters.Controls
             PressureShadowCanvas2 = AddShadowNeedle(PressureDesign, out PressureNeedleShadow2, out PressureNeedleRotationShadow2);
             PressureShadowCanvas1 = AddShadowNeedle(PressureDesign, out PressureNeedleShadow1, out PressureNeedleRotationShadow1);
             PressureNeedleMain = AddNeedle(PressureDesign, PressureNeedleColor = new SolidColorBrush(), PressureNeedleStroke = new SolidColorBrush(), out PressureNeedleRotation);
-            AddEllipse(PressureDesign, PressureShaftFill = new SolidColorBrush(), PressureShaftStroke = new SolidColorBrush());
+            AddEllipse(PressureDesign, PressureShaftFill = new SolidColorBrush(), PressureShaftStroke = new SolidColorBrush(), size: 8);
 
             HolographicDesign = AddDesign(root);
             AddEllipse(HolographicDesign, Radial(HoloGradientCenter = new GradientStop(), HoloGradientEdge = new GradientStop()));
@@ -713,7 +713,7 @@ namespace ManyMeters.Controls
             HolographicShadowCanvas2 = AddShadowNeedle(HolographicDesign, out HolographicNeedleShadow2, out HolographicNeedleRotationShadow2);
             HolographicShadowCanvas1 = AddShadowNeedle(HolographicDesign, out HolographicNeedleShadow1, out HolographicNeedleRotationShadow1);
             HolographicNeedleMain = AddNeedle(HolographicDesign, Linear(HoloNeedleGradient1 = new GradientStop(), HoloNeedleGradient2 = new GradientStop()), null, out HolographicNeedleRotation);
-            AddEllipse(HolographicDesign, HoloShaftFill = new SolidColorBrush(), HoloShaftStroke = new SolidColorBrush());
+            AddEllipse(HolographicDesign, HoloShaftFill = new SolidColorBrush(), HoloShaftStroke = new SolidColorBrush(), size: 8);
 
             NeuralDesign = AddDesign(root);
             AddEllipse(NeuralDesign, Radial(NeuralGradientCenter = new GradientStop(), NeuralGradientEdge = new GradientStop()));
@@ -725,7 +725,7 @@ namespace ManyMeters.Controls
             NeuralShadowCanvas2 = AddShadowNeedle(NeuralDesign, out NeuralNeedleShadow2, out NeuralNeedleRotationShadow2);
             NeuralShadowCanvas1 = AddShadowNeedle(NeuralDesign, out NeuralNeedleShadow1, out NeuralNeedleRotationShadow1);
             NeuralNeedleMain = AddNeedle(NeuralDesign, Linear(NeuralNeedleGradient1 = new GradientStop(), NeuralNeedleGradient2 = new GradientStop()), null, out NeuralNeedleRotation);
-            AddEllipse(NeuralDesign, NeuralShaftFill = new SolidColorBrush(), NeuralShaftStroke = new SolidColorBrush());
+            AddEllipse(NeuralDesign, NeuralShaftFill = new SolidColorBrush(), NeuralShaftStroke = new SolidColorBrush(), size: 8);
 
             TronDesign = AddDesign(root);
             AddEllipse(TronDesign, Linear(TronGradientTop = new GradientStop(), TronGradientBottom = new GradientStop()));
@@ -741,7 +741,7 @@ namespace ManyMeters.Controls
             TronShadowCanvas2 = AddShadowNeedle(TronDesign, out TronNeedleShadow2, out TronNeedleRotationShadow2);
             TronShadowCanvas1 = AddShadowNeedle(TronDesign, out TronNeedleShadow1, out TronNeedleRotationShadow1);
             TronNeedleMain = AddNeedle(TronDesign, Linear(TronNeedleGradient1 = new GradientStop(), TronNeedleGradient2 = new GradientStop()), null, out TronNeedleRotation);
-            AddEllipse(TronDesign, TronShaftFill = new SolidColorBrush(), TronShaftStroke = new SolidColorBrush());
+            AddEllipse(TronDesign, TronShaftFill = new SolidColorBrush(), TronShaftStroke = new SolidColorBrush(), size: 8);
 
             HyperspeedDesign = AddDesign(root);
             AddEllipse(HyperspeedDesign, Radial(HyperGradientCenter = new GradientStop(), HyperGradientMid = new GradientStop(), HyperGradientEdge = new GradientStop()));
@@ -755,7 +755,7 @@ namespace ManyMeters.Controls
             HyperspeedShadowCanvas2 = AddShadowNeedle(HyperspeedDesign, out HyperspeedNeedleShadow2, out HyperspeedNeedleRotationShadow2);
             HyperspeedShadowCanvas1 = AddShadowNeedle(HyperspeedDesign, out HyperspeedNeedleShadow1, out HyperspeedNeedleRotationShadow1);
             HyperspeedNeedleMain = AddNeedle(HyperspeedDesign, Linear(HyperNeedleGradient1 = new GradientStop(), HyperNeedleGradient2 = new GradientStop(), HyperNeedleGradient3 = new GradientStop()), null, out HyperspeedNeedleRotation);
-            AddEllipse(HyperspeedDesign, HyperShaftFill = new SolidColorBrush(), HyperShaftStroke = new SolidColorBrush());
+            AddEllipse(HyperspeedDesign, HyperShaftFill = new SolidColorBrush(), HyperShaftStroke = new SolidColorBrush(), size: 8);
 
             MercuryDesign = AddDesign(root);
             AddEllipse(MercuryDesign, Radial(MercuryBezelInner = new GradientStop(), MercuryBezelMid = new GradientStop(), MercuryBezelOuter = new GradientStop(), MercuryBezelEdge = new GradientStop()));
@@ -770,8 +770,8 @@ namespace ManyMeters.Controls
             MercuryShadowCanvas2 = AddShadowNeedle(MercuryDesign, out MercuryNeedleShadow2, out MercuryNeedleRotationShadow2);
             MercuryShadowCanvas1 = AddShadowNeedle(MercuryDesign, out MercuryNeedleShadow1, out MercuryNeedleRotationShadow1);
             MercuryNeedleMain = AddNeedle(MercuryDesign, Linear(MercuryNeedleGradient1 = new GradientStop(), MercuryNeedleGradient2 = new GradientStop(), MercuryNeedleGradient3 = new GradientStop()), null, out MercuryNeedleRotation);
-            AddEllipse(MercuryDesign, Radial(MercuryShaftHighlight = new GradientStop(), MercuryShaftMid = new GradientStop(), MercuryShaftShadow = new GradientStop()));
-            AddEllipse(MercuryDesign, MercuryShaftCore = new SolidColorBrush());
+            AddEllipse(MercuryDesign, Radial(MercuryShaftHighlight = new GradientStop(), MercuryShaftMid = new GradientStop(), MercuryShaftShadow = new GradientStop()), size: 8);
+            AddEllipse(MercuryDesign, MercuryShaftCore = new SolidColorBrush(), size: 4);
 
             UnavailableLabel = AddText(root);
             UnavailableLabel.Text = LocalizationHelper.GetString("LabelUnavailable");
@@ -791,9 +791,9 @@ namespace ManyMeters.Controls
             return design;
         }
 
-        private static Ellipse AddEllipse(Panel parent, Brush fill, Brush stroke = null)
+        private static Ellipse AddEllipse(Panel parent, Brush fill, Brush stroke = null, double size = double.NaN)
         {
-            var ellipse = new Ellipse { Fill = fill, Stroke = stroke };
+            var ellipse = new Ellipse { Fill = fill, Stroke = stroke, Width = size, Height = size };
             parent.Children.Add(ellipse);
             return ellipse;
         }
@@ -829,7 +829,7 @@ namespace ManyMeters.Controls
         private static Canvas AddShadowNeedle(Panel parent, out Path needle, out RotateTransform rotation)
         {
             var canvas = AddCanvas(parent);
-            rotation = new RotateTransform();
+            rotation = new RotateTransform(0, 50, 50);
             needle = AddPath(canvas, null);
             needle.RenderTransform = rotation;
             return canvas;
@@ -837,7 +837,7 @@ namespace ManyMeters.Controls
 
         private static Path AddNeedle(Panel parent, Brush fill, Brush stroke, out RotateTransform rotation)
         {
-            rotation = new RotateTransform();
+            rotation = new RotateTransform(0, 50, 50);
             var needle = AddPath(parent, fill, stroke);
             needle.RenderTransform = rotation;
             return needle;

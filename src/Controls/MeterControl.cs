@@ -537,40 +537,40 @@ namespace ManyMeters.Controls
             switch (needleType)
             {
                 case NeedleType.Arrow:
-                    pathData = $"M {centerX_val},{tipY_val} L {leftX_val},{bottomY_val} L {centerX_val},{baseY_val} L {rightX_val},{bottomY_val} Z";
+                    pathData = FormattableString.Invariant($"M {centerX_val},{tipY_val} L {leftX_val},{bottomY_val} L {centerX_val},{baseY_val} L {rightX_val},{bottomY_val} Z");
                     break;
                 case NeedleType.Line:
-                    pathData = $"M {50 - halfWidth / 2},{tipY_val} L {50 - halfWidth / 2},52 L {50 + halfWidth / 2},52 L {50 + halfWidth / 2},{tipY_val} Z";
+                    pathData = FormattableString.Invariant($"M {50 - halfWidth / 2},{tipY_val} L {50 - halfWidth / 2},52 L {50 + halfWidth / 2},52 L {50 + halfWidth / 2},{tipY_val} Z");
                     break;
                 case NeedleType.Tapered:
-                    pathData = $"M 50,{tipY_val} L {50 - halfWidth / 3},{midY_val} L {50d - halfWidth},50 L 50,53 L {50d + halfWidth},{bottomY_val} L {50d + halfWidth / 3},{midY_val} Z";
+                    pathData = FormattableString.Invariant($"M 50,{tipY_val} L {50 - halfWidth / 3},{midY_val} L {50d - halfWidth},50 L 50,53 L {50d + halfWidth},{bottomY_val} L {50d + halfWidth / 3},{midY_val} Z");
                     break;
                 case NeedleType.Diamond:
-                    pathData = $"M {centerX_val},{tipY_val} L {50 - halfWidth},{35 + tipY / 2} L {50 - halfWidth / 2},50 L {50 + halfWidth / 2},50 L {50 + halfWidth},{35 + tipY / 2} Z";
+                    pathData = FormattableString.Invariant($"M {centerX_val},{tipY_val} L {50 - halfWidth},{35 + tipY / 2} L {50 - halfWidth / 2},50 L {50 + halfWidth / 2},50 L {50 + halfWidth},{35 + tipY / 2} Z");
                     break;
                 case NeedleType.Stick:
-                    pathData = $"M {50 - halfWidth * 0.3},{tipY_val - 2} L {50 + halfWidth * 0.3},{tipY_val - 2} L {50 + halfWidth * 0.4},60 L {50 - halfWidth * 0.4},60 Z";
+                    pathData = FormattableString.Invariant($"M {50 - halfWidth * 0.3},{tipY_val - 2} L {50 + halfWidth * 0.3},{tipY_val - 2} L {50 + halfWidth * 0.4},60 L {50 - halfWidth * 0.4},60 Z");
                     break;
                 case NeedleType.StickOver:
-                    pathData = $"M {50 - halfWidth * 0.3},{tipY_val - 2} L {50 + halfWidth * 0.3},{tipY_val - 2} L {50 + halfWidth * 0.4},60 L {50 - halfWidth * 0.4},60 Z";
+                    pathData = FormattableString.Invariant($"M {50 - halfWidth * 0.3},{tipY_val - 2} L {50 + halfWidth * 0.3},{tipY_val - 2} L {50 + halfWidth * 0.4},60 L {50 - halfWidth * 0.4},60 Z");
                     break;
                 case NeedleType.StickTaper:
-                    pathData = $"M {50},{taperTipY_val} L {50 + halfWidth * 1.2},58 L {50 - halfWidth * 1.2},58 Z";
+                    pathData = FormattableString.Invariant($"M {50},{taperTipY_val} L {50 + halfWidth * 1.2},58 L {50 - halfWidth * 1.2},58 Z");
                     break;
                 case NeedleType.StickTaperOver:
-                    pathData = $"M {50},{taperTipY_val} L {50 + halfWidth * 1.2},58 L {50 - halfWidth * 1.2},58 Z";
+                    pathData = FormattableString.Invariant($"M {50},{taperTipY_val} L {50 + halfWidth * 1.2},58 L {50 - halfWidth * 1.2},58 Z");
                     break;
                 case NeedleType.Dagger:
-                    pathData = $"M 50,{tipY_val} L {50 - halfWidth * 1.7},{tipY_val + 8} L {50 - halfWidth * 1.3},50 L {50 + halfWidth * 1.3},50 L {50 + halfWidth * 1.7},{tipY_val + 8} Z";
+                    pathData = FormattableString.Invariant($"M 50,{tipY_val} L {50 - halfWidth * 1.7},{tipY_val + 8} L {50 - halfWidth * 1.3},50 L {50 + halfWidth * 1.3},50 L {50 + halfWidth * 1.7},{tipY_val + 8} Z");
                     break;
                 case NeedleType.Broadhead:
-                    pathData = $"M 50,{tipY_val} L {50 - halfWidth * 2},45 L {50 - halfWidth * 0.67},50 L {50 + halfWidth * 0.67},50 L {50 + halfWidth * 2},45 Z";
+                    pathData = FormattableString.Invariant($"M 50,{tipY_val} L {50 - halfWidth * 2},45 L {50 - halfWidth * 0.67},50 L {50 + halfWidth * 0.67},50 L {50 + halfWidth * 2},45 Z");
                     break;
                 case NeedleType.Thin:
-                    pathData = $"M 50,{tipY_val} L {50 - halfWidth * 0.4},50 L {50 + halfWidth * 0.4},50 Z";
+                    pathData = FormattableString.Invariant($"M 50,{tipY_val} L {50 - halfWidth * 0.4},50 L {50 + halfWidth * 0.4},50 Z");
                     break;
                 default:
-                    pathData = $"M {centerX_val},{tipY_val} L {leftX_val},{bottomY_val} L {centerX_val},{baseY_val} L {rightX_val},{bottomY_val} Z";
+                    pathData = FormattableString.Invariant($"M {centerX_val},{tipY_val} L {leftX_val},{bottomY_val} L {centerX_val},{baseY_val} L {rightX_val},{bottomY_val} Z");
                     break;
             }
 

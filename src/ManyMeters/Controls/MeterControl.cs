@@ -78,7 +78,7 @@ public partial class MeterControl : UserControl
         int largeArcFlag = (redZoneEndAngle - redZoneStartAngle) > 180 ? 1 : 0;
 
         // 生成 SVG 路径
-        string pathData = $"M {centerX},{centerY} L {x1:F2},{y1:F2} A {radius},{radius} 0 {largeArcFlag} 1 {x2:F2},{y2:F2} Z";
+        string pathData = FormattableString.Invariant($"M {centerX},{centerY} L {x1:F2},{y1:F2} A {radius},{radius} 0 {largeArcFlag} 1 {x2:F2},{y2:F2} Z");
         SportRedZoneArc.Data = Geometry.Parse(pathData);
     }
 
