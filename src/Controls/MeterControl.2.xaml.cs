@@ -5,7 +5,6 @@ using System.Windows.Media.Effects;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 using System.Windows.Diagnostics;
-using ManyMeters.Helpers;
 
 namespace ManyMeters.Controls
 {
@@ -774,10 +773,10 @@ namespace ManyMeters.Controls
             AddEllipse(MercuryDesign, MercuryShaftCore = new SolidColorBrush(), size: 4);
 
             UnavailableLabel = AddText(root);
-            UnavailableLabel.Text = LocalizationHelper.GetString("LabelUnavailable");
+            UnavailableLabel.SetResourceReference(TextBlock.TextProperty, "LabelUnavailable");
             UnavailableLabel.Visibility = Visibility.Collapsed;
             UnlicensedLabel = AddText(root);
-            UnlicensedLabel.Text = LocalizationHelper.GetString("LabelUnlicensed");
+            UnlicensedLabel.SetResourceReference(TextBlock.TextProperty, "LabelUnlicensed");
             UnlicensedLabel.Visibility = Visibility.Collapsed;
             UnlicensedLabel.MouseLeftButtonDown += UnlicensedLabel_MouseLeftButtonDown;
 

@@ -184,8 +184,10 @@ public partial class SettingsViewModel : ObservableObject
             {
                 config = new MeterConfiguration { MetricType = item.MetricType };
                 Settings.Meters.Add(config);
-                // 設定ができたので詳細欄の値を読み直させる
+                SaveAndRefresh();
+                // 保存と更新の後で、設定ができたので詳細欄の値を読み直させる
                 item.NotifyPropertyChanged(string.Empty);
+                return;
             }
         }
         else if (config is null)
@@ -345,7 +347,7 @@ public partial class SettingsViewModel : ObservableObject
 
         LocalizationHelper.SetLanguage(value.Code);
         Settings.Language = value.Code;
-        _ = _settingsService.SaveAsync();
+        SaveAndRefresh();
     }
 
     private static List<LanguageOption> CreateLanguages()
