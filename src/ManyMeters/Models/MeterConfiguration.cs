@@ -82,7 +82,13 @@ public partial class MeterConfiguration
             ScaleRed = ScaleRed,
             ScaleValue = ScaleValue,
             BorderColor = BorderColor,
-            ArcColor = ArcColor
+            ArcColor = ArcColor,
+            Name = Name,
+            FilterSensor = FilterSensor,
+            SensorType = SensorType,
+            SensorCategory = SensorCategory,
+            DisplayText = DisplayText,
+            CustomDesignType = CustomDesignType
         };
     }
 }
