@@ -1,613 +1,695 @@
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media;
-using System.Windows.Shapes;
+using System.Windows.Input;
 using ManyMeters.Models;
 
-namespace ManyMeters.Controls;
-
-/// <summary>
-/// 六种指针表盘设计控件
-/// </summary>
-public partial class MeterControl : UserControl
+namespace ManyMeters.Controls
 {
-    /// <summary>
-    /// 应用赛车仪表配置
-    /// </summary>
-    private void ApplySportConfiguration(MeterConfiguration config)
+    public partial class MeterControl : UserControl
     {
-        // 背景颜色（外圈生效）
-        SportBackground.Fill = new SolidColorBrush(config.BackgroundOutside);
-
-        // 更新红区弧线（使用 SVG 路径）
-        UpdateSportRedZoneArc(config);
-
-        // 更新指针颜色
-        var baseColor = config.NeedleColor;
-        var light_color = LightenColor(baseColor, 119);
-        SportNeedleGradient1.Color = light_color;
-        SportNeedleGradient2.Color = LightenColor(baseColor, 51);
-        SportNeedleGradient3.Color = baseColor;
-
-        // 更新指针阴影
-        SportNeedleShadow1.Fill = new SolidColorBrush(
-            Color.FromArgb(136, light_color.R, light_color.G, light_color.B));
-        SportNeedleShadow2.Fill = new SolidColorBrush(
-            Color.FromArgb(85, LightenColor(baseColor, 51).R, LightenColor(baseColor, 51).G, LightenColor(baseColor, 51).B));
-
-        // 需求 4.7: 更新指针阴影可见性
-        SportShadowCanvas1.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Hidden;
-        SportShadowCanvas2.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Hidden;
-        NormalizeShadowsToNeedle(MeterDesignType.Sport, SportShadowCanvas2, SportNeedleMain,
-            SportNeedleShadow1, SportNeedleShadow2, config.NeedleColor);
-
-        // 更新文本颜色
-        SportModeText.Foreground = new SolidColorBrush(config.ModeColor);
-        SportValueText.Foreground = new SolidColorBrush(config.ModeColor);
-
-        // 绘制刻度
-        DrawSportScale(config);
-    }
-
-    /// <summary>
-    /// 更新赛车仪表红区弧线
-    /// </summary>
-    private void UpdateSportRedZoneArc(MeterConfiguration config)
-    {
-        // 计算红区起始角度以及弧线起点和终点的坐标
-        double centerX = 50;
-        double centerY = 50;
-        double radius = 40;
-
-        // 使用配置中的起止角度
-        double totalRange = config.NeedleEndAngle - config.NeedleStartAngle;
-        double redZonePercent = config.RedZone / 100.0;
-        double redZoneStartAngle = config.NeedleStartAngle + (redZonePercent * totalRange);
-        double redZoneEndAngle = config.NeedleEndAngle;
-
-        // 计算弧线的坐标
-        double startRad = redZoneStartAngle * Math.PI / 180.0;
-        double endRad = redZoneEndAngle * Math.PI / 180.0;
-
-        double x1 = centerX + radius * Math.Sin(startRad);
-        double y1 = centerY - radius * Math.Cos(startRad);
-        double x2 = centerX + radius * Math.Sin(endRad);
-        double y2 = centerY - radius * Math.Cos(endRad);
-
-        int largeArcFlag = (redZoneEndAngle - redZoneStartAngle) > 180 ? 1 : 0;
-
-        // 生成 SVG 路径
-        string pathData = FormattableString.Invariant($"M {centerX},{centerY} L {x1:F2},{y1:F2} A {radius},{radius} 0 {largeArcFlag} 1 {x2:F2},{y2:F2} Z");
-        SportRedZoneArc.Data = Geometry.Parse(pathData);
-    }
-
-    /// <summary>
-    /// 绘制霓虹灯表位置刻度
-    /// </summary>
-    private void DrawNeonScale(MeterConfiguration config)
-    {
-        NeonScaleCanvas.Children.Clear();
-
-        int redZone = config.RedZone;
-        double range = config.NeedleEndAngle - config.NeedleStartAngle;
-        double startAngle = config.NeedleStartAngle;
-
-        var blueColor = config.ModeColor;
-
-        for (double i = 0; i <= 100; i += 5)
+        public MeterConfiguration? Configuration
         {
-            var marker = new Rectangle
-            {
-                Width = i % 10 == 0 ? 2.5 : 1.5,  // 刻度强化
-                Height = i % 10 == 0 ? 8 : 5,       // 刻度强化
-                Fill = new SolidColorBrush(i >= redZone ? config.ScaleRed : blueColor)
-            };
-
-            // 添加阴影效果（每2个刻度，无动画）
-            if (i % 10 == 0)
-            {
-                marker.Effect = new System.Windows.Media.Effects.DropShadowEffect
-                {
-                    Color = i >= redZone ? config.ScaleRed : blueColor,
-                    BlurRadius = 6,
-                    ShadowDepth = 0,
-                    Opacity = 0.8
-                };
-            }
-
-            var transform = new TransformGroup();
-            transform.Children.Add(new TranslateTransform(-marker.Width / 2, -42));  // 刻度位置调整48-6=42
-            transform.Children.Add(new RotateTransform(startAngle + (i / 100.0) * range));
-            transform.Children.Add(new TranslateTransform(50, 50));
-
-            marker.RenderTransform = transform;
-            NeonScaleCanvas.Children.Add(marker);
+            get => (MeterConfiguration?)GetValue(ConfigurationProperty);
+            set => SetValue(ConfigurationProperty, value);
         }
-    }
 
-    /// <summary>
-    /// 绘制仪表盘位置刻度
-    /// </summary>
-    private void DrawGaugeScale(MeterConfiguration config)
-    {
-        GaugeScaleCanvas.Children.Clear();
-
-        int redZone = config.RedZone;
-        double range = config.NeedleEndAngle - config.NeedleStartAngle;
-        double startAngle = config.NeedleStartAngle;
-
-        for (double i = 0; i <= 100; i += 2)
+        public string? MetricName
         {
-            var marker = new Rectangle();
+            get => (string?)GetValue(MetricNameProperty);
+            set => SetValue(MetricNameProperty, value);
+        }
 
-            if (i % 10 == 0)
+        private static void OnMetricNameChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            if (d is MeterControl control && e.NewValue is string metricName)
             {
-                // 主刻度
-                marker.Width = 3.5;
-                marker.Height = 7;
-                marker.Fill = new SolidColorBrush(i >= redZone ? config.ScaleRed : config.ScaleWhite);
-                marker.Stroke = new SolidColorBrush(Color.FromArgb(170, 0, 0, 0));
-                marker.StrokeThickness = 1;
+                control.UpdateModeLabel(metricName);
             }
-            else if (i % 5 == 0)
+        }
+
+        public double CurrentValue
+        {
+            get => (double)GetValue(CurrentValueProperty);
+            set => SetValue(CurrentValueProperty, value);
+        }
+
+        private static void OnCurrentValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            if (d is MeterControl control && e.NewValue is double value)
             {
-                // 次刻度
-                marker.Width = 2;
-                marker.Height = 5;
-                marker.Fill = new SolidColorBrush(i >= redZone ? DarkenColor(config.ScaleRed, 51) : DarkenColor(config.ScaleWhite, 51));
+                control._targetValue = value;
+                control.AnimateNeedle();
+            }
+        }
+
+        public bool ShowUnlicensedLabel
+        {
+            get => (bool)GetValue(ShowUnlicensedLabelProperty);
+            set => SetValue(ShowUnlicensedLabelProperty, value);
+        }
+
+        private static void OnShowUnlicensedLabelChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            if (d is MeterControl control && e.NewValue is bool visible)
+            {
+                control.UnlicensedLabel.Visibility = visible ? Visibility.Visible : Visibility.Collapsed;
+            }
+        }
+
+        public bool IsMetricAvailable
+        {
+            get => (bool)GetValue(IsMetricAvailableProperty);
+            set => SetValue(IsMetricAvailableProperty, value);
+        }
+
+        private static void OnIsMetricAvailableChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            if (d is MeterControl control)
+            {
+                control.ApplyAvailabilityVisibility();
+            }
+        }
+
+        public double RawValue
+        {
+            get => (double)GetValue(RawValueProperty);
+            set => SetValue(RawValueProperty, value);
+        }
+
+        private static void OnRawValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            // Only refresh the displayed raw value text — don't touch the needle angle or position state
+            if (d is MeterControl control)
+            {
+                control.RefreshRawValueText();
+            }
+        }
+
+        private void RefreshRawValueText()
+        {
+            var config = Configuration;
+            if (config == null) return;
+            if (!config.ShowRawValue) return;
+            if (string.IsNullOrEmpty(RawValueUnit) || RawValueUnit == "%") return;
+            // Re-render the value display using the current percentage, which will pick up the new RawValue
+            double displayVal = ValueDisplayMode == ValueDisplayMode.RealTime ? _targetValue : _currentValue;
+            UpdateValueDisplay(displayVal);
+        }
+
+        public string RawValueUnit
+        {
+            get => (string)GetValue(RawValueUnitProperty);
+            set => SetValue(RawValueUnitProperty, value);
+        }
+
+        public ValueDisplayMode ValueDisplayMode
+        {
+            get => (ValueDisplayMode)GetValue(ValueDisplayModeProperty);
+            set => SetValue(ValueDisplayModeProperty, value);
+        }
+
+        public NeedleMovement NeedleMovement
+        {
+            get => (NeedleMovement)GetValue(NeedleMovementProperty);
+            set => SetValue(NeedleMovementProperty, value);
+        }
+
+        private string FormatRawValue(double rawValue, string unit)
+        {
+            // We strictly don't want decimals for anything >= 100
+            // For < 100 we keep 1 decimal place so small values like 56 MHz look precise but clean
+            if (rawValue >= 100)
+            {
+                return $"{rawValue:F0}{unit}";
             }
             else
             {
-                // 辅助刻度
-                marker.Width = 1;
-                marker.Height = 3;
-                marker.Fill = new SolidColorBrush(i >= redZone ? DarkenColor(config.ScaleRed, 85) : DarkenColor(config.ScaleWhite, 85));
+                return $"{rawValue:F1}{unit}";
             }
-
-            var transform = new TransformGroup();
-            transform.Children.Add(new TranslateTransform(-marker.Width / 2, -39));  // 刻度位置调整45-6=39
-            transform.Children.Add(new RotateTransform(startAngle + (i / 100.0) * range));
-            transform.Children.Add(new TranslateTransform(50, 50));
-
-            marker.RenderTransform = transform;
-            GaugeScaleCanvas.Children.Add(marker);
         }
 
-        // 绘制数字刻度（绘制刻度的内侧，远离盘面边缘）- 从零开始
-        for (int num = 0; num <= 10; num++)
+        private double GetRawValueFontSize(string text, double baseFontSize)
         {
-            var textBlock = new TextBlock
-            {
-                Text = num.ToString(),
-                TextAlignment = TextAlignment.Center,
-                Foreground = new SolidColorBrush(config.ScaleValue),
-                FontSize = 4,
-                FontWeight = FontWeights.Bold,
-                RenderTransform = new ScaleTransform(2.2, 2.2),
-                RenderTransformOrigin = new Point(1, 1)
-            };
-
-            double radius = 30;  // 数字更靠近刻度位置（34-4），避免被表盘遮挡
-            double angle = (startAngle + (num / 10.0) * range) * Math.PI / 180;
-            double x = Math.Sin(angle) * radius + 50;
-            double y = -Math.Cos(angle) * radius + 50;
-
-            Canvas.SetLeft(textBlock, x);
-            Canvas.SetTop(textBlock, y);
-            GaugeScaleCanvas.Children.Add(textBlock);
+            // Scale down font size progressively if the string is long
+            // to prevent it from overflowing the meter width.
+            if (text.Length <= 4) return baseFontSize;
+            if (text.Length <= 6) return baseFontSize * 0.8;
+            if (text.Length <= 8) return baseFontSize * 0.65;
+            return baseFontSize * 0.55; // e.g., 123450 KB/s
         }
-    }
 
-    private void DrawSportScale(MeterConfiguration config)
-    {
-        SportScaleCanvas.Children.Clear();
-
-        int redZone = config.RedZone;
-        double range = config.NeedleEndAngle - config.NeedleStartAngle;
-        double startAngle = config.NeedleStartAngle;
-
-        // 绘制Sport设计的刻度
-        for (double i = 0; i <= 100; i += 5)
+        private void SetValueText(TextBlock textBlock, double percentValue, double baseFontSize)
         {
-            var marker = new Rectangle();
+            var config = Configuration;
+            if (config == null) return;
 
-            if (i % 20 == 0)
+            // Determine if we should show the raw unit string instead of the percentage
+            bool useRawUnit = config.ShowRawValue
+                              && !string.IsNullOrEmpty(RawValueUnit)
+                              && RawValueUnit != "%";
+
+            if (useRawUnit)
             {
-                // 大刻度
-                marker.Width = 3;
-                marker.Height = 10;
-                marker.Fill = new SolidColorBrush(i >= redZone ? config.ScaleRed : config.ScaleWhite);
-                marker.StrokeThickness = 0.5;
-                marker.Stroke = new SolidColorBrush(Color.FromArgb(255, 102, 102, 102));
-            }
-            else if (i % 10 == 0)
-            {
-                // 中等刻度
-                marker.Width = 2;
-                marker.Height = 7;
-                marker.Fill = new SolidColorBrush(i >= redZone ? config.ScaleRed : config.ScaleWhite);
+                string formatted = FormatRawValue(RawValue, RawValueUnit!);
+                textBlock.Text = formatted;
+                textBlock.FontSize = GetRawValueFontSize(formatted, baseFontSize);
             }
             else
             {
-                // 小刻度
-                marker.Width = 1.5;
-                marker.Height = 5;
-                marker.Fill = new SolidColorBrush(i >= redZone ? DarkenColor(config.ScaleRed, 68) : DarkenColor(config.ScaleWhite, 68));
+                textBlock.Text = $"{percentValue:F1}%";
+                textBlock.FontSize = baseFontSize;
             }
-
-            var transform = new TransformGroup();
-            transform.Children.Add(new TranslateTransform(-marker.Width / 2, -42));  // 刻度位置调整48-6=42
-            transform.Children.Add(new RotateTransform(startAngle + (i / 100.0) * range));
-            transform.Children.Add(new TranslateTransform(50, 50));
-
-            marker.RenderTransform = transform;
-            SportScaleCanvas.Children.Add(marker);
         }
 
-        // 绘制数字刻度 - 从零开始
-        for (int num = 0; num <= 10; num += 2)
+        private void UpdateValueDisplay(double value)
         {
-            var textBlock = new TextBlock
+            var config = Configuration;
+            if (config == null) return;
+
+            switch (config.DesignType)
             {
-                Text = num.ToString(),
-                TextAlignment = TextAlignment.Center,
-                Foreground = new SolidColorBrush(config.ScaleValue),
-                FontSize = 5,
-                FontWeight = FontWeights.ExtraBold,
-                RenderTransform = new ScaleTransform(2, 2),
-                RenderTransformOrigin = new Point(1, 1)
-            };
-
-            double radius = 31;  // 数字更靠近刻度位置（35-4），避免被表盘遮挡
-            double angle = (startAngle + (num / 10.0) * range) * Math.PI / 180;
-            double x = Math.Sin(angle) * radius + 50;
-            double y = -Math.Cos(angle) * radius + 50;
-
-            Canvas.SetLeft(textBlock, x);
-            Canvas.SetTop(textBlock, y);
-            SportScaleCanvas.Children.Add(textBlock);
-        }
-    }
-
-    private void ApplyRetroConfiguration(MeterConfiguration config)
-    {
-        var needleColor = config.NeedleColor;
-        var lightColor = LightenColor(needleColor, 85);
-
-        RetroNeedleColor.Color = lightColor;
-        RetroNeedleShadow1.Fill = new SolidColorBrush(
-            Color.FromArgb(136, needleColor.R, needleColor.G, needleColor.B));
-        RetroNeedleShadow2.Fill = new SolidColorBrush(
-            Color.FromArgb(85, needleColor.R, needleColor.G, needleColor.B));
-
-        // 需求 4.7: 更新指针阴影可见性
-        RetroShadowCanvas1.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Hidden;
-        RetroShadowCanvas2.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Hidden;
-        NormalizeShadowsToNeedle(MeterDesignType.Retro, RetroShadowCanvas2, RetroNeedleMain,
-            RetroNeedleShadow1, RetroNeedleShadow2, config.NeedleColor);
-
-        RetroGlow.Color = config.ModeColor;
-        RetroBorder.Color = LightenColor(config.ModeColor, 51);
-
-        RetroModeText.Foreground = new SolidColorBrush(config.ModeColor);
-        RetroValueText.Foreground = new SolidColorBrush(config.ScaleValue);
-
-        DrawRetroScale(config);
-    }
-
-    private void ApplyLuxuryConfiguration(MeterConfiguration config)
-    {
-        LuxuryGradientCenter.Color = config.BackgroundInside;
-        LuxuryGradientEdge.Color = DarkenColor(config.BackgroundInside, 32);
-
-        // 三色渐变：深-浅-深
-        var baseColor = config.NeedleColor;
-        var lightColor = LightenColor(baseColor, 68);
-        var darkColor = DarkenColor(baseColor, 34);
-
-        LuxuryNeedleGradient1.Color = darkColor;
-        LuxuryNeedleGradient2.Color = lightColor;
-        LuxuryNeedleGradient3.Color = darkColor;
-
-        // 更新指针描边颜色（使用比基础颜色更深的颜色）
-        LuxuryNeedleMain.Stroke = new SolidColorBrush(DarkenColor(baseColor, 51));
-
-        LuxuryNeedleShadow1.Fill = new SolidColorBrush(
-            Color.FromArgb(136, baseColor.R, baseColor.G, baseColor.B));
-        LuxuryNeedleShadow2.Fill = new SolidColorBrush(
-            Color.FromArgb(85, baseColor.R, baseColor.G, baseColor.B));
-
-        // 需求 4.7: 更新指针阴影可见性
-        LuxuryShadowCanvas1.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Hidden;
-        LuxuryShadowCanvas2.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Hidden;
-        NormalizeShadowsToNeedle(MeterDesignType.Luxury, LuxuryShadowCanvas2, LuxuryNeedleMain,
-            LuxuryNeedleShadow1, LuxuryNeedleShadow2, config.NeedleColor);
-
-        LuxuryModeText.Foreground = new SolidColorBrush(config.ModeColor);
-        LuxuryValueText.Foreground = new SolidColorBrush(config.ModeColor);
-
-        DrawLuxuryScale(config);
-    }
-
-    private void ApplyEclipseConfiguration(MeterConfiguration config)
-    {
-        EclipseGradientCenter.Color = config.BackgroundInside;
-        EclipseGradientEdge.Color = DarkenColor(config.BackgroundOutside, 16);
-
-        // 三色发光渐变：浅-基础-浅
-        var baseColor = config.NeedleColor;
-        var lightColor = LightenColor(baseColor, 85);
-
-        EclipseCorona1.Color = lightColor;
-        EclipseCorona2.Color = baseColor;
-        EclipseCorona3.Color = lightColor;
-        EclipseCorona4.Color = LightenColor(baseColor, 51);
-
-        // 更新指针渐变颜色（深-浅-深）
-        var darkColor = DarkenColor(baseColor, 34);
-        EclipseNeedleGradient1.Color = darkColor;
-        EclipseNeedleGradient2.Color = lightColor;
-        EclipseNeedleGradient3.Color = darkColor;
-
-        // 更新指针描边颜色
-        EclipseNeedleMain.Stroke = new SolidColorBrush(DarkenColor(baseColor, 51));
-
-        // 更新阴影颜色
-        EclipseNeedleShadow1.Fill = new SolidColorBrush(
-            Color.FromArgb(102, baseColor.R, baseColor.G, baseColor.B));
-        EclipseNeedleShadow2.Fill = new SolidColorBrush(
-            Color.FromArgb(51, baseColor.R, baseColor.G, baseColor.B));
-
-        // 需求 4.7: 更新指针阴影可见性
-        EclipseShadowCanvas1.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Hidden;
-        EclipseShadowCanvas2.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Hidden;
-        NormalizeShadowsToNeedle(MeterDesignType.Eclipse, EclipseShadowCanvas2, EclipseNeedleMain,
-            EclipseNeedleShadow1, EclipseNeedleShadow2, config.NeedleColor);
-
-        EclipseModeText.Foreground = new SolidColorBrush(config.ModeColor);
-        EclipseValueText.Foreground = new SolidColorBrush(config.ModeColor);
-
-        DrawEclipseScale(config);
-    }
-
-    private void ApplyRacingConfiguration(MeterConfiguration config)
-    {
-        // 指针渐变【白色】-【亮色】-【基础色】
-        var needleColor = config.NeedleColor;
-        var whiteColor = LightenColor(needleColor, 119);  // 最亮部分
-
-        RacingNeedleGradient1.Color = whiteColor;           // 白色中心
-        RacingNeedleGradient2.Color = LightenColor(needleColor, 51);  // 亮色中间
-        RacingNeedleGradient3.Color = needleColor;          // 基础色边缘
-
-        RacingNeedleShadow1.Fill = new SolidColorBrush(
-            Color.FromArgb(102, needleColor.R, needleColor.G, needleColor.B));
-        RacingNeedleShadow2.Fill = new SolidColorBrush(
-            Color.FromArgb(51, needleColor.R, needleColor.G, needleColor.B));
-
-        // 需求 4.7: 更新指针阴影可见性
-        RacingShadowCanvas1.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Hidden;
-        RacingShadowCanvas2.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Hidden;
-        NormalizeShadowsToNeedle(MeterDesignType.Racing, RacingShadowCanvas2, RacingNeedleMain,
-            RacingNeedleShadow1, RacingNeedleShadow2, config.NeedleColor);
-
-        RacingModeText.Foreground = new SolidColorBrush(config.ModeColor);
-
-        DrawRacingScale(config);
-    }
-
-    private void DrawRetroScale(MeterConfiguration config)
-    {
-        RetroScaleCanvas.Children.Clear();
-
-        int redZone = config.RedZone;
-        double range = config.NeedleEndAngle - config.NeedleStartAngle;
-        double startAngle = config.NeedleStartAngle;
-
-        for (double i = 0; i <= 100; i += 5)
-        {
-            var marker = new Rectangle();
-
-            if (i % 20 == 0)
-            {
-                // 主刻度 - 使用复古风格
-                marker.Width = 3;
-                marker.Height = 9;
-                marker.Fill = new SolidColorBrush(i >= redZone ? config.ScaleRed : config.ModeColor);
+                case MeterDesignType.Classic:
+                    SetValueText(ClassicValueText, value, 8);
+                    break;
+                case MeterDesignType.Modern:
+                    SetValueText(ModernValueText, value, 8);
+                    break;
+                case MeterDesignType.Vortex:
+                    SetValueText(VortexValueText, value, 8);
+                    break;
+                case MeterDesignType.ClassicCustom:
+                    SetValueText(ClassicCustomValueText, value, 8);
+                    break;
+                case MeterDesignType.Neon:
+                    SetValueText(NeonValueText, value, 8);
+                    break;
+                case MeterDesignType.Gauge:
+                    SetValueText(GaugeValueText, value, 8);
+                    break;
+                case MeterDesignType.Sport:
+                    SetValueText(SportValueText, value, 8);
+                    break;
+                case MeterDesignType.Retro:
+                    SetValueText(RetroValueText, value, 8);
+                    break;
+                case MeterDesignType.Luxury:
+                    SetValueText(LuxuryValueText, value, 8);
+                    break;
+                case MeterDesignType.Eclipse:
+                    SetValueText(EclipseValueText, value, 8);
+                    break;
+                case MeterDesignType.Racing:
+                    SetValueText(RacingValueText, value, 8);
+                    break;
+                case MeterDesignType.Carbon:
+                    SetValueText(CarbonValueText, value, 8);
+                    break;
+                case MeterDesignType.Stealth:
+                    SetValueText(StealthValueText, value, 8);
+                    break;
+                case MeterDesignType.Plasma:
+                    SetValueText(PlasmaValueText, value, 8);
+                    break;
+                case MeterDesignType.Titanium:
+                    SetValueText(TitaniumValueText, value, 8);
+                    break;
+                case MeterDesignType.HUD:
+                    SetValueText(HUDValueText, value, 8);
+                    break;
+                case MeterDesignType.Inferno:
+                    SetValueText(InfernoValueText, value, 8);
+                    break;
+                case MeterDesignType.Arctic:
+                    SetValueText(ArcticValueText, value, 8);
+                    break;
+                case MeterDesignType.Midnight:
+                    SetValueText(MidnightValueText, value, 8);
+                    break;
+                case MeterDesignType.Forge:
+                    SetValueText(ForgeValueText, value, 8);
+                    break;
+                case MeterDesignType.Phantom:
+                    SetValueText(PhantomValueText, value, 8);
+                    break;
+                case MeterDesignType.Quantum:
+                    SetValueText(QuantumValueText, value, 6);
+                    break;
+                case MeterDesignType.Origami:
+                    SetValueText(OrigamiValueText, value, 8);
+                    break;
+                case MeterDesignType.Aurora:
+                    SetValueText(AuroraValueText, value, 6);
+                    break;
+                case MeterDesignType.Bioluminescent:
+                    SetValueText(BioluminescentValueText, value, 6);
+                    break;
+                case MeterDesignType.SolarFlare:
+                    SetValueText(SolarFlareValueText, value, 6);
+                    break;
+                case MeterDesignType.Rainbow:
+                    SetValueText(RainbowValueText, value, 6);
+                    break;
+                case MeterDesignType.VU:
+                    SetValueText(VUValueText, value, 8);
+                    break;
+                case MeterDesignType.Aviation:
+                    SetValueText(AviationValueText, value, 8);
+                    break;
+                case MeterDesignType.Tachometer:
+                    SetValueText(TachometerValueText, value, 8);
+                    break;
+                case MeterDesignType.Pressure:
+                    SetValueText(PressureValueText, value, 2.4);
+                    break;
+                case MeterDesignType.Holographic:
+                    SetValueText(HolographicValueText, value, 6);
+                    break;
+                case MeterDesignType.Neural:
+                    SetValueText(NeuralValueText, value, 6);
+                    break;
+                case MeterDesignType.Tron:
+                    SetValueText(TronValueText, value, 6);
+                    break;
+                case MeterDesignType.Hyperspeed:
+                    SetValueText(HyperspeedValueText, value, 7);
+                    break;
+                case MeterDesignType.Mercury:
+                    SetValueText(MercuryValueText, value, 8);
+                    break;
             }
-            else if (i % 10 == 0)
-            {
-                // 次刻度
-                marker.Width = 2;
-                marker.Height = 7;
-                marker.Fill = new SolidColorBrush(i >= redZone ? config.ScaleRed : config.ModeColor);
-            }
-            else
-            {
-                // 辅助刻度
-                marker.Width = 1.5;
-                marker.Height = 5;
-                marker.Fill = new SolidColorBrush(i >= redZone ? config.ScaleRed : config.ModeColor);
-            }
-
-            // 添加发光效果（每4个刻度）
-            if (i % 20 == 0)
-            {
-                marker.Effect = new System.Windows.Media.Effects.DropShadowEffect
-                {
-                    Color = i >= redZone ? config.ScaleRed : config.ModeColor,
-                    BlurRadius = 5,
-                    ShadowDepth = 0,
-                    Opacity = 0.7
-                };
-            }
-
-            var transform = new TransformGroup();
-            transform.Children.Add(new TranslateTransform(-marker.Width / 2, -41));  // 刻度位置调整47-6=41
-            transform.Children.Add(new RotateTransform(startAngle + (i / 100.0) * range));
-            transform.Children.Add(new TranslateTransform(50, 50));
-
-            marker.RenderTransform = transform;
-            RetroScaleCanvas.Children.Add(marker);
         }
 
-        // 绘制数字刻度 - 从零开始
-        for (int num = 0; num <= 10; num += 2)
+        private void UpdateModeLabel(string metricName)
         {
-            var textBlock = new TextBlock
+            var config = Configuration;
+            if (config == null) return;
+            switch (config.DesignType)
             {
-                Text = num.ToString(),
-                TextAlignment = TextAlignment.Center,
-                Foreground = new SolidColorBrush(config.ScaleValue),
-                FontSize = 4,
-                FontWeight = FontWeights.Bold,
-                RenderTransform = new ScaleTransform(2.2, 2.2),
-                RenderTransformOrigin = new Point(1, 1)
-            };
-
-            double radius = 32;  // 数字更靠近刻度位置（36-4），避免被表盘遮挡
-            double angle = (startAngle + (num / 10.0) * range) * Math.PI / 180;
-            double x = Math.Sin(angle) * radius + 50;
-            double y = -Math.Cos(angle) * radius + 50;
-
-            Canvas.SetLeft(textBlock, x);
-            Canvas.SetTop(textBlock, y);
-            RetroScaleCanvas.Children.Add(textBlock);
-        }
-    }
-
-    private void DrawLuxuryScale(MeterConfiguration config)
-    {
-        LuxuryScaleCanvas.Children.Clear();
-
-        int redZone = config.RedZone;
-        double range = config.NeedleEndAngle - config.NeedleStartAngle;
-        double startAngle = config.NeedleStartAngle;
-
-        for (double i = 0; i <= 100; i += 2)
-        {
-            var marker = new Rectangle();
-
-            if (i % 10 == 0)
-            {
-                // 主刻度
-                marker.Width = 2.5;
-                marker.Height = 7;
-                marker.Fill = new SolidColorBrush(i >= redZone ? config.ScaleRed : config.ScaleWhite);
-                marker.Stroke = new SolidColorBrush(Color.FromArgb(136, 136, 128, 112));
-                marker.StrokeThickness = 0.5;
+                case MeterDesignType.Classic:
+                    ClassicModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Modern:
+                    ModernModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Vortex:
+                    VortexModeText.Text = metricName;
+                    break;
+                case MeterDesignType.ClassicCustom:
+                    ClassicCustomModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Neon:
+                    NeonModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Gauge:
+                    GaugeModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Sport:
+                    SportModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Retro:
+                    RetroModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Luxury:
+                    LuxuryModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Eclipse:
+                    EclipseModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Racing:
+                    RacingModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Carbon:
+                    CarbonModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Stealth:
+                    StealthModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Plasma:
+                    PlasmaModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Titanium:
+                    TitaniumModeText.Text = metricName;
+                    break;
+                case MeterDesignType.HUD:
+                    HUDModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Inferno:
+                    InfernoModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Arctic:
+                    ArcticModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Midnight:
+                    MidnightModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Forge:
+                    ForgeModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Phantom:
+                    PhantomModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Quantum:
+                    QuantumModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Origami:
+                    OrigamiModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Aurora:
+                    AuroraModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Bioluminescent:
+                    BioluminescentModeText.Text = metricName;
+                    break;
+                case MeterDesignType.SolarFlare:
+                    SolarFlareModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Rainbow:
+                    RainbowModeText.Text = metricName;
+                    break;
+                case MeterDesignType.VU:
+                    VUModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Aviation:
+                    AviationModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Tachometer:
+                    TachometerModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Pressure:
+                    PressureModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Holographic:
+                    HolographicModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Neural:
+                    NeuralModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Tron:
+                    TronModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Hyperspeed:
+                    HyperspeedModeText.Text = metricName;
+                    break;
+                case MeterDesignType.Mercury:
+                    MercuryModeText.Text = metricName;
+                    break;
             }
-            else
-            {
-                // 次刻度
-                marker.Width = 1;
-                marker.Height = 4;
-                marker.Fill = new SolidColorBrush(i >= redZone ? DarkenColor(config.ScaleRed, 68) : DarkenColor(config.ScaleWhite, 68));
-            }
-
-            var transform = new TransformGroup();
-            transform.Children.Add(new TranslateTransform(-marker.Width / 2, -40));  // 刻度位置调整46-6=40
-            transform.Children.Add(new RotateTransform(startAngle + (i / 100.0) * range));
-            transform.Children.Add(new TranslateTransform(50, 50));
-
-            marker.RenderTransform = transform;
-            LuxuryScaleCanvas.Children.Add(marker);
-        }
-
-        // 绘制数字刻度 - 从零开始
-        for (int num = 0; num <= 10; num++)
-        {
-            var textBlock = new TextBlock
-            {
-                Text = num.ToString(),
-                TextAlignment = TextAlignment.Center,
-                Foreground = new SolidColorBrush(config.ScaleValue),
-                FontSize = 4,
-                FontWeight = FontWeights.Normal,
-                FontFamily = new FontFamily("Times New Roman"),
-                RenderTransform = new ScaleTransform(2.3, 2.3),
-                RenderTransformOrigin = new Point(1, 1)
-            };
-
-            double radius = 31;  // 数字更靠近刻度位置（35-4），避免被表盘遮挡
-            double angle = (startAngle + (num / 10.0) * range) * Math.PI / 180;
-            double x = Math.Sin(angle) * radius + 50;
-            double y = -Math.Cos(angle) * radius + 50;
-
-            Canvas.SetLeft(textBlock, x);
-            Canvas.SetTop(textBlock, y);
-            LuxuryScaleCanvas.Children.Add(textBlock);
-        }
-    }
-
-    private void DrawEclipseScale(MeterConfiguration config)
-    {
-        EclipseScaleCanvas.Children.Clear();
-
-        int redZone = config.RedZone;
-        double range = config.NeedleEndAngle - config.NeedleStartAngle;
-        double startAngle = config.NeedleStartAngle;
-
-        for (double i = 0; i <= 100; i += 2)
-        {
-            var marker = new Rectangle();
-            bool isRedZone = i >= redZone;
-
-            if (i % 10 == 0)
-            {
-                // 发光刻度（每10%一个）
-                marker.Width = 2;
-                marker.Height = 7;
-                marker.Fill = new SolidColorBrush(isRedZone ? config.ScaleRed : config.ScaleWhite);
-                marker.Effect = new System.Windows.Media.Effects.DropShadowEffect
-                {
-                    Color = isRedZone ? config.ScaleRed : config.ScaleWhite,
-                    BlurRadius = 2,
-                    ShadowDepth = 0,
-                    Opacity = 0.5
-                };
-            }
-            else
-            {
-                // 次刻度（每2%一个细线）
-                marker.Width = 0.8;
-                marker.Height = 4;
-                marker.Fill = new SolidColorBrush(isRedZone ? DarkenColor(config.ScaleRed, 68) : DarkenColor(config.ScaleWhite, 68));
-            }
-
-            var transform = new TransformGroup();
-            transform.Children.Add(new TranslateTransform(-marker.Width / 2, -42));  // 刻度位置调整48-6=42
-            transform.Children.Add(new RotateTransform(startAngle + (i / 100.0) * range));
-            transform.Children.Add(new TranslateTransform(50, 50));
-
-            marker.RenderTransform = transform;
-            EclipseScaleCanvas.Children.Add(marker);
         }
 
-        // 绘制数字标签（0-10）- 从零开始
-        for (int num = 0; num <= 10; num++)
+        private Dictionary<MeterDesignType, DesignVisualSet> DesignVisuals =>
+            _designVisuals ??= BuildDesignVisuals();
+
+        private Dictionary<MeterDesignType, DesignVisualSet> BuildDesignVisuals() => new()
         {
-            var textBlock = new TextBlock
+            [MeterDesignType.Classic] = new(ClassicDesign, ClassicNeedleMain, ClassicValueText),
+            [MeterDesignType.Modern] = new(ModernDesign, ModernNeedleMain, ModernValueText),
+            [MeterDesignType.Vortex] = new(VortexDesign, VortexNeedleMain, VortexValueText),
+            [MeterDesignType.ClassicCustom] = new(ClassicCustomDesign, ClassicCustomNeedleMain, ClassicCustomValueText),
+            [MeterDesignType.Neon] = new(NeonDesign, NeonNeedleMain, NeonValueText),
+            [MeterDesignType.Gauge] = new(GaugeDesign, GaugeNeedleMain, GaugeValueText),
+            [MeterDesignType.Sport] = new(SportDesign, SportNeedleMain, SportValueText),
+            [MeterDesignType.Retro] = new(RetroDesign, RetroNeedleMain, RetroValueText),
+            [MeterDesignType.Luxury] = new(LuxuryDesign, LuxuryNeedleMain, LuxuryValueText),
+            [MeterDesignType.Eclipse] = new(EclipseDesign, EclipseNeedleMain, EclipseValueText),
+            [MeterDesignType.Racing] = new(RacingDesign, RacingNeedleMain, RacingValueText),
+            [MeterDesignType.Carbon] = new(CarbonDesign, CarbonNeedleMain, CarbonValueText),
+            [MeterDesignType.Stealth] = new(StealthDesign, StealthNeedleMain, StealthValueText),
+            [MeterDesignType.Plasma] = new(PlasmaDesign, PlasmaNeedleMain, PlasmaValueText),
+            [MeterDesignType.Titanium] = new(TitaniumDesign, TitaniumNeedleMain, TitaniumValueText),
+            [MeterDesignType.HUD] = new(HUDDesign, HUDNeedleMain, HUDValueText),
+            [MeterDesignType.Inferno] = new(InfernoDesign, InfernoNeedleMain, InfernoValueText),
+            [MeterDesignType.Arctic] = new(ArcticDesign, ArcticNeedleMain, ArcticValueText),
+            [MeterDesignType.Midnight] = new(MidnightDesign, MidnightNeedleMain, MidnightValueText),
+            [MeterDesignType.Forge] = new(ForgeDesign, ForgeNeedleMain, ForgeValueText),
+            [MeterDesignType.Phantom] = new(PhantomDesign, PhantomNeedleMain, PhantomValueText),
+            [MeterDesignType.Quantum] = new(QuantumDesign, QuantumNeedleMain, QuantumValueText),
+            [MeterDesignType.Origami] = new(OrigamiDesign, OrigamiNeedleMain, OrigamiValueText),
+            [MeterDesignType.Aurora] = new(AuroraDesign, AuroraNeedleMain, AuroraValueText),
+            [MeterDesignType.Bioluminescent] = new(BioluminescentDesign, BioluminescentNeedleMain, BioluminescentValueText),
+            [MeterDesignType.SolarFlare] = new(SolarFlareDesign, SolarFlareNeedleMain, SolarFlareValueText),
+            [MeterDesignType.Rainbow] = new(RainbowDesign, RainbowNeedleMain, RainbowValueText),
+            [MeterDesignType.VU] = new(VUDesign, VUNeedleMain, VUValueText),
+            [MeterDesignType.Aviation] = new(AviationDesign, AviationNeedleMain, AviationValueText),
+            [MeterDesignType.Tachometer] = new(TachometerDesign, TachometerNeedleMain, TachometerValueText),
+            [MeterDesignType.Pressure] = new(PressureDesign, PressureNeedleMain, PressureValueText),
+            [MeterDesignType.Holographic] = new(HolographicDesign, HolographicNeedleMain, HolographicValueText),
+            [MeterDesignType.Neural] = new(NeuralDesign, NeuralNeedleMain, NeuralValueText),
+            [MeterDesignType.Tron] = new(TronDesign, TronNeedleMain, TronValueText),
+            [MeterDesignType.Hyperspeed] = new(HyperspeedDesign, HyperspeedNeedleMain, HyperspeedValueText),
+            [MeterDesignType.Mercury] = new(MercuryDesign, MercuryNeedleMain, MercuryValueText),
+        };
+
+        private double _previousAngle1 = 180d;
+        private double _previousAngle2 = 180d;
+        private double _previousAngle3 = 180d;
+        private double _previousAngle4 = 180d;
+        private readonly System.Collections.Generic.Dictionary<MeterDesignType, ExtraShadowSet> _extraShadows = new();
+        private double _lastArcEndAngle = double.NaN;
+        private double _lastRenderedAngle = double.NaN;
+        private double _targetValue;
+        private double _currentValue;
+        // Starts as no design, so that the first SwitchDesign always shows one
+        private MeterDesignType _currentVisibleDesign = (MeterDesignType)(-1);
+        private bool _initialUnloadDone;
+        private Dictionary<MeterDesignType, (System.Windows.Shapes.Path Main, System.Windows.Shapes.Path Shadow1, System.Windows.Shapes.Path Shadow2)>? _needlePaths;
+        private Dictionary<MeterDesignType, DesignVisualSet>? _designVisuals;
+
+        private readonly Dictionary<MeterDesignType, List<UIElement>> _detachedChildren = new();
+
+        public MeterControl()
+        {
+            InitializeComponent();
+        }
+
+        private void UnlicensedLabel_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            if (System.Windows.Application.Current.MainWindow?.DataContext is ViewModels.MainViewModel vm)
             {
-                Text = num.ToString(),
-                TextAlignment = TextAlignment.Center,
-                Foreground = new SolidColorBrush(config.ScaleValue),
-                FontSize = 4,
-                FontWeight = FontWeights.Normal,
-                FontFamily = new FontFamily("Segoe UI"),
-                RenderTransform = new ScaleTransform(2.3, 2.3),
-                RenderTransformOrigin = new Point(1, 1)
-            };
+                vm.OpenLicenseSettings();
+            }
+            e.Handled = true;
+        }
 
-            double radius = 31;  // 数字更靠近刻度位置（35-4），避免被表盘遮挡
-            double angle = (startAngle + (num / 10.0) * range) * Math.PI / 180;
-            double x = Math.Sin(angle) * radius + 50;
-            double y = -Math.Cos(angle) * radius + 50;
+        private static void OnConfigurationChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            if (d is MeterControl control && e.NewValue is MeterConfiguration config)
+            {
+                control.ApplyConfiguration(config);
+            }
+        }
 
-            Canvas.SetLeft(textBlock, x);
-            Canvas.SetTop(textBlock, y);
-            EclipseScaleCanvas.Children.Add(textBlock);
+        private void ApplyConfiguration(MeterConfiguration config)
+        {
+            UnloadInitialNonVisibleDesigns(config.DesignType);
+
+            // Bring the requested design into the visual tree first
+            SwitchDesign(config.DesignType);
+
+            // Visuals are now ready — reset render cache for new values
+            _lastRenderedAngle = double.NaN;
+            _lastArcEndAngle = double.NaN;
+
+            Dispatcher.BeginInvoke(new Action(AnimateNeedle),
+                System.Windows.Threading.DispatcherPriority.Render);
+
+            // Apply type-specific properties + fonts per design
+            switch (config.DesignType)
+            {
+                case MeterDesignType.Classic:
+                    ApplyClassicConfiguration(config);
+                    ApplyTextSettings(config, ClassicModeText, ClassicValueText);
+                    break;
+
+                case MeterDesignType.Modern:
+                    ApplyModernConfiguration(config);
+                    ApplyTextSettings(config, ModernModeText, ModernValueText);
+                    break;
+
+                case MeterDesignType.Vortex:
+                    ApplyVortexConfiguration(config);
+                    ApplyTextSettings(config, VortexModeText, VortexValueText);
+                    break;
+
+                case MeterDesignType.ClassicCustom:
+                    ApplyClassicCustomConfiguration(config);
+                    ApplyTextSettings(config, ClassicCustomModeText, ClassicCustomValueText);
+                    break;
+
+                case MeterDesignType.Neon:
+                    ApplyNeonConfiguration(config);
+                    ApplyTextSettings(config, NeonModeText, NeonValueText);
+                    break;
+
+                case MeterDesignType.Gauge:
+                    ApplyGaugeConfiguration(config);
+                    ApplyTextSettings(config, GaugeModeText, GaugeValueText);
+                    break;
+
+                case MeterDesignType.Sport:
+                    ApplySportConfiguration(config);
+                    ApplyTextSettings(config, SportModeText, SportValueText);
+                    break;
+
+                case MeterDesignType.Retro:
+                    ApplyRetroConfiguration(config);
+                    ApplyTextSettings(config, RetroModeText, RetroValueText);
+                    break;
+
+                case MeterDesignType.Luxury:
+                    ApplyLuxuryConfiguration(config);
+                    ApplyTextSettings(config, LuxuryModeText, LuxuryValueText);
+                    break;
+
+                case MeterDesignType.Eclipse:
+                    ApplyEclipseConfiguration(config);
+                    ApplyTextSettings(config, EclipseModeText, EclipseValueText);
+                    break;
+
+                case MeterDesignType.Racing:
+                    ApplyRacingConfiguration(config);
+                    ApplyTextSettings(config, RacingModeText, RacingValueText);
+                    break;
+
+                case MeterDesignType.Carbon:
+                    ApplyCarbonConfiguration(config);
+                    ApplyTextSettings(config, CarbonModeText, CarbonValueText);
+                    break;
+
+                case MeterDesignType.Stealth:
+                    ApplyStealthConfiguration(config);
+                    ApplyTextSettings(config, StealthModeText, StealthValueText);
+                    break;
+
+                case MeterDesignType.Plasma:
+                    ApplyPlasmaConfiguration(config);
+                    ApplyTextSettings(config, PlasmaModeText, PlasmaValueText);
+                    break;
+
+                case MeterDesignType.Titanium:
+                    ApplyTitaniumConfiguration(config);
+                    ApplyTextSettings(config, TitaniumModeText, TitaniumValueText);
+                    break;
+
+                case MeterDesignType.HUD:
+                    ApplyHUDConfiguration(config);
+                    ApplyTextSettings(config, HUDModeText, HUDValueText);
+                    break;
+
+                case MeterDesignType.Inferno:
+                    ApplyInfernoConfiguration(config);
+                    ApplyTextSettings(config, InfernoModeText, InfernoValueText);
+                    break;
+
+                case MeterDesignType.Arctic:
+                    ApplyArcticConfiguration(config);
+                    ApplyTextSettings(config, ArcticModeText, ArcticValueText);
+                    break;
+
+                case MeterDesignType.Midnight:
+                    ApplyMidnightConfiguration(config);
+                    ApplyTextSettings(config, MidnightModeText, MidnightValueText);
+                    break;
+
+                case MeterDesignType.Forge:
+                    ApplyForgeConfiguration(config);
+                    ApplyTextSettings(config, ForgeModeText, ForgeValueText);
+                    break;
+
+                case MeterDesignType.Phantom:
+                    ApplyPhantomConfiguration(config);
+                    ApplyTextSettings(config, PhantomModeText, PhantomValueText);
+                    break;
+
+                case MeterDesignType.Quantum:
+                    ApplyQuantumConfiguration(config);
+                    ApplyTextSettings(config, QuantumModeText, QuantumValueText);
+                    break;
+
+                case MeterDesignType.Origami:
+                    ApplyOrigamiConfiguration(config);
+                    ApplyTextSettings(config, OrigamiModeText, OrigamiValueText);
+                    break;
+
+                case MeterDesignType.Aurora:
+                    ApplyAuroraConfiguration(config);
+                    ApplyTextSettings(config, AuroraModeText, AuroraValueText);
+                    break;
+
+                case MeterDesignType.Bioluminescent:
+                    ApplyBioluminescentConfiguration(config);
+                    ApplyTextSettings(config, BioluminescentModeText, BioluminescentValueText);
+                    break;
+
+                case MeterDesignType.SolarFlare:
+                    ApplySolarFlareConfiguration(config);
+                    ApplyTextSettings(config, SolarFlareModeText, SolarFlareValueText);
+                    break;
+
+                case MeterDesignType.Rainbow:
+                    ApplyRainbowConfiguration(config);
+                    ApplyTextSettings(config, RainbowModeText, RainbowValueText);
+                    break;
+
+                case MeterDesignType.VU:
+                    ApplyVUConfiguration(config);
+                    ApplyTextSettings(config, VUModeText, VUValueText);
+                    break;
+
+                case MeterDesignType.Aviation:
+                    ApplyAviationConfiguration(config);
+                    ApplyTextSettings(config, AviationModeText, AviationValueText);
+                    break;
+
+                case MeterDesignType.Tachometer:
+                    ApplyTachometerConfiguration(config);
+                    ApplyTextSettings(config, TachometerModeText, TachometerValueText);
+                    break;
+
+                case MeterDesignType.Pressure:
+                    ApplyPressureConfiguration(config);
+                    ApplyTextSettings(config, PressureModeText, PressureValueText);
+                    break;
+
+                case MeterDesignType.Holographic:
+                    ApplyHolographicConfiguration(config);
+                    ApplyTextSettings(config, HolographicModeText, HolographicValueText);
+                    break;
+
+                case MeterDesignType.Neural:
+                    ApplyNeuralConfiguration(config);
+                    ApplyTextSettings(config, NeuralModeText, NeuralValueText);
+                    break;
+
+                case MeterDesignType.Tron:
+                    ApplyTronConfiguration(config);
+                    ApplyTextSettings(config, TronModeText, TronValueText);
+                    break;
+
+                case MeterDesignType.Hyperspeed:
+                    ApplyHyperspeedConfiguration(config);
+                    ApplyTextSettings(config, HyperspeedModeText, HyperspeedValueText);
+                    break;
+
+                case MeterDesignType.Mercury:
+                    ApplyMercuryConfiguration(config);
+                    ApplyTextSettings(config, MercuryModeText, MercuryValueText);
+                    break;
+            }
+
+            // Common Needle Settings
+            ApplyNeedleSettings(config);
+
+            // Update mode label immediately so it shows on design switch
+            // without waiting for the next PropertyChanged notification.
+            UpdateModeLabel(MetricName ?? string.Empty);
+
+            // Re-apply the unlicensed/no-metric visibility override.
+            if (!IsMetricAvailable)
+            {
+                ApplyAvailabilityVisibility();
+            }
         }
     }
 }
