@@ -210,8 +210,7 @@ namespace ManyMeters.Controls
         {
             // Needle (use config color, shadows are part of ControlTemplate)
             var needleColor = config.NeedleColor;
-            var lightenedNeedle = LightenColor(needleColor, 85);
-            MidnightNeedleColor.Color = lightenedNeedle;
+            MidnightNeedleColor.Color = LightenColor(needleColor, 85);
 
             // Update shadow colors to match needle
             MidnightNeedleShadow1.Fill = new SolidColorBrush(Color.FromArgb(102, needleColor.R, needleColor.G, needleColor.B));
@@ -306,8 +305,7 @@ namespace ManyMeters.Controls
         {
             // Needle (use config color, shadows are part of ControlTemplate)
             var needleColor = config.NeedleColor;
-            var lightenedNeedle = LightenColor(needleColor, 119);
-            ForgeNeedleGradient1.Color = lightenedNeedle;
+            ForgeNeedleGradient1.Color = LightenColor(needleColor, 119);
             ForgeNeedleGradient2.Color = LightenColor(needleColor, 51);
             ForgeNeedleGradient3.Color = needleColor;
 
@@ -602,8 +600,7 @@ namespace ManyMeters.Controls
                     Height = isMajor ? 5 : 2
                 };
 
-                var actualMarkerColor = i >= redZone ? config.ScaleRed : tickColor;
-                marker.Fill = new SolidColorBrush(actualMarkerColor);
+                marker.Fill = new SolidColorBrush(i >= redZone ? config.ScaleRed : tickColor);
                 marker.Opacity = isMajor ? 0.95 : 0.45;
 
                 var transforms = new System.Windows.Media.TransformGroup();

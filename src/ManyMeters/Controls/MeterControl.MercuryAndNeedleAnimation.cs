@@ -16,23 +16,23 @@ namespace ManyMeters.Controls
             // Config aliases for Mercury
             var configBorder = config.BorderColor;
             // Bezel gradient - brighter than config border for metallic sheen
-            // Prime directive: from config (brighter bands)
+            // From config (brighter bands)
             MercuryBezelInner.Color = LightenColor(configBorder, 102);
-            // Prime directive: from config (brighter)
+            // From config (brighter)
             MercuryBezelMid.Color = LightenColor(configBorder, 34);
-            // Prime directive: from config (darker version)
+            // From config (darker version)
             MercuryBezelOuter.Color = DarkenColor(configBorder, 34);
-            // Prime directive: from config (much darker edge)
+            // From config (much darker edge)
             MercuryBezelEdge.Color = DarkenColor(configBorder, 85);
 
             // Face interior - darker edge for depth
-            MercuryFaceCenter.Color = config.BackgroundInside;  // Prime directive: from config
-            MercuryFaceEdge.Color = config.BackgroundOutside;  // Prime directive: from config - darker edge
+            MercuryFaceCenter.Color = config.BackgroundInside;  // From config
+            MercuryFaceEdge.Color = config.BackgroundOutside;  // From config - darker edge
 
             // Needle gradient - config needle color with white highlight
             MercuryNeedleGradient1.Color = Colors.White;  // White highlight
-            MercuryNeedleGradient2.Color = LightenColor(config.NeedleColor, 68);  // Prime directive: from config
-            MercuryNeedleGradient3.Color = config.NeedleColor;  // Prime directive: from config
+            MercuryNeedleGradient2.Color = LightenColor(config.NeedleColor, 68);  // From config
+            MercuryNeedleGradient3.Color = config.NeedleColor;  // From config
 
             // Shadow colors - subtle white glow instead of dark shadows
             MercuryNeedleShadow1.Fill = new SolidColorBrush(Color.FromArgb(136, 255, 255, 255));
@@ -42,25 +42,25 @@ namespace ManyMeters.Controls
             NormalizeShadowsToNeedle(MeterDesignType.Mercury, MercuryShadowCanvas2, MercuryNeedleMain, MercuryNeedleShadow1, MercuryNeedleShadow2, config.NeedleColor);
 
             // Single shaft color (to center)
-            MercuryShaftHighlight.Color = LightenColor(configBorder, 102);  // Prime directive: from config (brighter)
-            MercuryShaftMid.Color = LightenColor(configBorder, 34);  // Prime directive: from config (brighter)
-            MercuryShaftShadow.Color = DarkenColor(configBorder, 34);  // Prime directive: from config (darker)
-            MercuryShaftCore.Color = DarkenColor(configBorder, 85);  // Prime directive: from config (much darker)
+            MercuryShaftHighlight.Color = LightenColor(configBorder, 102);  // From config (brighter)
+            MercuryShaftMid.Color = LightenColor(configBorder, 34);  // From config (brighter)
+            MercuryShaftShadow.Color = DarkenColor(configBorder, 34);  // From config (darker)
+            MercuryShaftCore.Color = DarkenColor(configBorder, 85);  // From config (much darker)
 
             // Mode and value text colors
-            // Prime directive: brighten text colors from needle color
-            MercuryModeText.Foreground = new SolidColorBrush(LightenColor(config.NeedleColor, 85));   // Prime directive: from config
-            MercuryValueText.Foreground = new SolidColorBrush(LightenColor(config.NeedleColor, 136));   // Prime directive: from config
+            // Brighten text colors from needle color
+            MercuryModeText.Foreground = new SolidColorBrush(LightenColor(config.NeedleColor, 85));   // From config
+            MercuryValueText.Foreground = new SolidColorBrush(LightenColor(config.NeedleColor, 136));   // From config
 
             // Progress arc colors - mercury silver with depth
             var configArc = config.ArcColor;
-            // Prime directive: from config (dark background track)
+            // From config (dark background track)
             MercuryProgressArcBgStroke.Color = DarkenColor(configArc, 85);
-            // Prime directive: from config (bright arc start)
+            // From config (bright arc start)
             MercuryProgressArcGradient1.Color = LightenColor(configArc, 102);
-            // Prime directive: from config
+            // From config
             MercuryProgressArcGradient2.Color = configArc;
-            // Prime directive: from config (darker arc end)
+            // From config (darker arc end)
             MercuryProgressArcGradient3.Color = DarkenColor(configArc, 51);
 
             // Draw mercury scale with precise tick marks
@@ -523,54 +523,54 @@ namespace ManyMeters.Controls
                                designType == MeterDesignType.Hyperspeed ? 5 :
                                designType == MeterDesignType.Mercury ? 7 :
                                2;
-            double tipY_val = tipY + 10;
-            double midY_val = 30 + tipY / 2;
-            double bottomY_val = 50;
-            double baseY_val = 53;
-            double taperTipY_val = 8 + tipOffset;
-            double centerX_val = 50;
-            double leftX_val = 50 - halfWidth;
-            double rightX_val = 50 + halfWidth;
+            double needleTipY = tipY + 10;
+            double midY = 30 + tipY / 2;
+            double bottomY = 50;
+            double baseY = 53;
+            double taperTipY = 8 + tipOffset;
+            double centerX = 50;
+            double leftX = 50 - halfWidth;
+            double rightX = 50 + halfWidth;
 
             string pathData;
 
             switch (needleType)
             {
                 case NeedleType.Arrow:
-                    pathData = FormattableString.Invariant($"M {centerX_val},{tipY_val} L {leftX_val},{bottomY_val} L {centerX_val},{baseY_val} L {rightX_val},{bottomY_val} Z");
+                    pathData = FormattableString.Invariant($"M {centerX},{needleTipY} L {leftX},{bottomY} L {centerX},{baseY} L {rightX},{bottomY} Z");
                     break;
                 case NeedleType.Line:
-                    pathData = FormattableString.Invariant($"M {50 - halfWidth / 2},{tipY_val} L {50 - halfWidth / 2},52 L {50 + halfWidth / 2},52 L {50 + halfWidth / 2},{tipY_val} Z");
+                    pathData = FormattableString.Invariant($"M {50 - halfWidth / 2},{needleTipY} L {50 - halfWidth / 2},52 L {50 + halfWidth / 2},52 L {50 + halfWidth / 2},{needleTipY} Z");
                     break;
                 case NeedleType.Tapered:
-                    pathData = FormattableString.Invariant($"M 50,{tipY_val} L {50 - halfWidth / 3},{midY_val} L {50d - halfWidth},50 L 50,53 L {50d + halfWidth},{bottomY_val} L {50d + halfWidth / 3},{midY_val} Z");
+                    pathData = FormattableString.Invariant($"M 50,{needleTipY} L {50 - halfWidth / 3},{midY} L {50d - halfWidth},50 L 50,53 L {50d + halfWidth},{bottomY} L {50d + halfWidth / 3},{midY} Z");
                     break;
                 case NeedleType.Diamond:
-                    pathData = FormattableString.Invariant($"M {centerX_val},{tipY_val} L {50 - halfWidth},{35 + tipY / 2} L {50 - halfWidth / 2},50 L {50 + halfWidth / 2},50 L {50 + halfWidth},{35 + tipY / 2} Z");
+                    pathData = FormattableString.Invariant($"M {centerX},{needleTipY} L {50 - halfWidth},{35 + tipY / 2} L {50 - halfWidth / 2},50 L {50 + halfWidth / 2},50 L {50 + halfWidth},{35 + tipY / 2} Z");
                     break;
                 case NeedleType.Stick:
-                    pathData = FormattableString.Invariant($"M {50 - halfWidth * 0.3},{tipY_val - 2} L {50 + halfWidth * 0.3},{tipY_val - 2} L {50 + halfWidth * 0.4},60 L {50 - halfWidth * 0.4},60 Z");
+                    pathData = FormattableString.Invariant($"M {50 - halfWidth * 0.3},{needleTipY - 2} L {50 + halfWidth * 0.3},{needleTipY - 2} L {50 + halfWidth * 0.4},60 L {50 - halfWidth * 0.4},60 Z");
                     break;
                 case NeedleType.StickOver:
-                    pathData = FormattableString.Invariant($"M {50 - halfWidth * 0.3},{tipY_val - 2} L {50 + halfWidth * 0.3},{tipY_val - 2} L {50 + halfWidth * 0.4},60 L {50 - halfWidth * 0.4},60 Z");
+                    pathData = FormattableString.Invariant($"M {50 - halfWidth * 0.3},{needleTipY - 2} L {50 + halfWidth * 0.3},{needleTipY - 2} L {50 + halfWidth * 0.4},60 L {50 - halfWidth * 0.4},60 Z");
                     break;
                 case NeedleType.StickTaper:
-                    pathData = FormattableString.Invariant($"M {50},{taperTipY_val} L {50 + halfWidth * 1.2},58 L {50 - halfWidth * 1.2},58 Z");
+                    pathData = FormattableString.Invariant($"M {50},{taperTipY} L {50 + halfWidth * 1.2},58 L {50 - halfWidth * 1.2},58 Z");
                     break;
                 case NeedleType.StickTaperOver:
-                    pathData = FormattableString.Invariant($"M {50},{taperTipY_val} L {50 + halfWidth * 1.2},58 L {50 - halfWidth * 1.2},58 Z");
+                    pathData = FormattableString.Invariant($"M {50},{taperTipY} L {50 + halfWidth * 1.2},58 L {50 - halfWidth * 1.2},58 Z");
                     break;
                 case NeedleType.Dagger:
-                    pathData = FormattableString.Invariant($"M 50,{tipY_val} L {50 - halfWidth * 1.7},{tipY_val + 8} L {50 - halfWidth * 1.3},50 L {50 + halfWidth * 1.3},50 L {50 + halfWidth * 1.7},{tipY_val + 8} Z");
+                    pathData = FormattableString.Invariant($"M 50,{needleTipY} L {50 - halfWidth * 1.7},{needleTipY + 8} L {50 - halfWidth * 1.3},50 L {50 + halfWidth * 1.3},50 L {50 + halfWidth * 1.7},{needleTipY + 8} Z");
                     break;
                 case NeedleType.Broadhead:
-                    pathData = FormattableString.Invariant($"M 50,{tipY_val} L {50 - halfWidth * 2},45 L {50 - halfWidth * 0.67},50 L {50 + halfWidth * 0.67},50 L {50 + halfWidth * 2},45 Z");
+                    pathData = FormattableString.Invariant($"M 50,{needleTipY} L {50 - halfWidth * 2},45 L {50 - halfWidth * 0.67},50 L {50 + halfWidth * 0.67},50 L {50 + halfWidth * 2},45 Z");
                     break;
                 case NeedleType.Thin:
-                    pathData = FormattableString.Invariant($"M 50,{tipY_val} L {50 - halfWidth * 0.4},50 L {50 + halfWidth * 0.4},50 Z");
+                    pathData = FormattableString.Invariant($"M 50,{needleTipY} L {50 - halfWidth * 0.4},50 L {50 + halfWidth * 0.4},50 Z");
                     break;
                 default:
-                    pathData = FormattableString.Invariant($"M {centerX_val},{tipY_val} L {leftX_val},{bottomY_val} L {centerX_val},{baseY_val} L {rightX_val},{bottomY_val} Z");
+                    pathData = FormattableString.Invariant($"M {centerX},{needleTipY} L {leftX},{bottomY} L {centerX},{baseY} L {rightX},{bottomY} Z");
                     break;
             }
 

@@ -192,8 +192,7 @@ public partial class MeterControl : UserControl
     {
         if (_detachedChildren.ContainsKey(type)) return;
 
-        var listCapacity = root.Children.Count;
-        List<UIElement> children = new(listCapacity);
+        List<UIElement> children = new(root.Children.Count);
         foreach (UIElement child in root.Children)
         {
             children.Add(child);

@@ -226,14 +226,14 @@ public partial class MeterControl : UserControl
             (22, 20, 0.3, 0.7), (78, 22, 0.4, 0.6), (80, 68, 0.3, 0.8),
             (18, 62, 0.25, 0.5), (50, 14, 0.35, 0.7), (38, 78, 0.3, 0.6)
         };
-        foreach (var (x, y, r, o) in stars)
+        foreach (var (x, y, r, opacity) in stars)
         {
             var star = new System.Windows.Shapes.Ellipse
             {
                 Width = r * 2,
                 Height = r * 2,
                 Fill = new SolidColorBrush(System.Windows.Media.Color.FromRgb(221, 221, 238)),
-                Opacity = o
+                Opacity = opacity
             };
             Canvas.SetLeft(star, x - r);
             Canvas.SetTop(star, y - r);
@@ -273,15 +273,15 @@ public partial class MeterControl : UserControl
 
     private void ApplyBioluminescentConfiguration(MeterConfiguration config)
     {
-        var deepOcean = config.BackgroundInside;
-        var midnight = config.BackgroundOutside;
+        var centerColor = config.BackgroundInside;
+        var edgeColor = config.BackgroundOutside;
         var wandColor = config.NeedleColor;
         var modeColor = config.ModeColor;
 
         // Update gradient colors
-        BioGradientCenter.Color = deepOcean;
-        BioGradientMid.Color = DarkenColor(deepOcean, 16);
-        BioGradientEdge.Color = midnight;
+        BioGradientCenter.Color = centerColor;
+        BioGradientMid.Color = DarkenColor(centerColor, 16);
+        BioGradientEdge.Color = edgeColor;
 
         // Update core glow colors
         BioCoreCenter.Color = Color.FromArgb(170,
@@ -297,8 +297,8 @@ public partial class MeterControl : UserControl
         BioNeedleGradient3.Color = DarkenColor(wandColor, 85);
 
         // Update shadow colors (outer glow lighter than wand, inner glow in wand color)
-        var glowOut1 = LightenColor(wandColor, 102);
-        BioluminescentNeedleShadow1.Fill = new SolidColorBrush(Color.FromArgb(136, glowOut1.R, glowOut1.G, glowOut1.B));
+        var outerGlowColor = LightenColor(wandColor, 102);
+        BioluminescentNeedleShadow1.Fill = new SolidColorBrush(Color.FromArgb(136, outerGlowColor.R, outerGlowColor.G, outerGlowColor.B));
         BioluminescentNeedleShadow2.Fill = new SolidColorBrush(Color.FromArgb(85, wandColor.R, wandColor.G, wandColor.B));
         BioluminescentShadowCanvas1.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Hidden;
         BioluminescentShadowCanvas2.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Hidden;
@@ -307,7 +307,7 @@ public partial class MeterControl : UserControl
             BioluminescentNeedleShadow1, BioluminescentNeedleShadow2, config.NeedleColor);
 
         // Update shaft colors (match background to mask needle, accent with needle color)
-        BioShaftFill.Color = deepOcean;
+        BioShaftFill.Color = centerColor;
         BioShaftStroke.Color = wandColor;
         BioShaftCore.Color = LightenColor(wandColor, 68);
 

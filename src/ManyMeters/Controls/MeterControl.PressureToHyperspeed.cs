@@ -199,32 +199,32 @@ public partial class MeterControl : UserControl
 
     private void ApplyNeuralConfiguration(MeterConfiguration config)
     {
-        Color BackgroundInsideColor = config.BackgroundInside;
-        Color BackgroundOutsideColor = config.BackgroundOutside;
-        Color NeedleBaseColor = config.NeedleColor;
-        Color ModeColor = config.ModeColor;
+        Color backgroundInsideColor = config.BackgroundInside;
+        Color backgroundOutsideColor = config.BackgroundOutside;
+        Color needleBaseColor = config.NeedleColor;
+        Color modeColor = config.ModeColor;
 
         // Background flash
-        NeuralGradientCenter.Color = BackgroundInsideColor;
-        NeuralGradientEdge.Color = BackgroundOutsideColor;
+        NeuralGradientCenter.Color = backgroundInsideColor;
+        NeuralGradientEdge.Color = backgroundOutsideColor;
 
         // Needle
-        NeuralNeedleGradient1.Color = LightenColor(NeedleBaseColor, 102);
-        NeuralNeedleGradient2.Color = NeedleBaseColor;
-        Color ShadowColor = LightenColor(NeedleBaseColor, 102);
-        NeuralNeedleShadow1.Fill = new SolidColorBrush(Color.FromArgb(0x88, ShadowColor.R, ShadowColor.G, ShadowColor.B));
-        NeuralNeedleShadow2.Fill = new SolidColorBrush(Color.FromArgb(0x55, NeedleBaseColor.R, NeedleBaseColor.G, NeedleBaseColor.B));
+        NeuralNeedleGradient1.Color = LightenColor(needleBaseColor, 102);
+        NeuralNeedleGradient2.Color = needleBaseColor;
+        Color shadowColor = LightenColor(needleBaseColor, 102);
+        NeuralNeedleShadow1.Fill = new SolidColorBrush(Color.FromArgb(0x88, shadowColor.R, shadowColor.G, shadowColor.B));
+        NeuralNeedleShadow2.Fill = new SolidColorBrush(Color.FromArgb(0x55, needleBaseColor.R, needleBaseColor.G, needleBaseColor.B));
         NeuralShadowCanvas1.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Collapsed;
         NeuralShadowCanvas2.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Collapsed;
         NormalizeShadowsToNeedle(MeterDesignType.Neural, NeuralShadowCanvas2, NeuralNeedleMain,
             NeuralNeedleShadow1, NeuralNeedleShadow2, config.NeedleColor);
 
         // Shaft
-        NeuralShaftFill.Color = BackgroundInsideColor;
-        NeuralShaftStroke.Color = ModeColor;
+        NeuralShaftFill.Color = backgroundInsideColor;
+        NeuralShaftStroke.Color = modeColor;
 
         // Text colors
-        NeuralModeText.Foreground = new SolidColorBrush(ModeColor);
+        NeuralModeText.Foreground = new SolidColorBrush(modeColor);
         NeuralValueText.Foreground = new SolidColorBrush(Colors.White);
 
         // Progress arc
@@ -232,7 +232,7 @@ public partial class MeterControl : UserControl
         NeuralProgressArcGradient2.Color = config.ArcColor;
 
         // Nodes and scale
-        DrawNeuralNodes(NeedleBaseColor, ModeColor);
+        DrawNeuralNodes(needleBaseColor, modeColor);
         DrawNeuralScale(config);
 
         // Update progress arc (so updated display value and colors apply)
@@ -328,41 +328,41 @@ public partial class MeterControl : UserControl
 
     private void ApplyTronConfiguration(MeterConfiguration config)
     {
-        Color BackgroundInsideColor = config.BackgroundInside;
-        Color BackgroundOutsideColor = config.BackgroundOutside;
-        Color ModeColor = config.ModeColor;
-        Color NeedleBaseColor = config.NeedleColor;
+        Color backgroundInsideColor = config.BackgroundInside;
+        Color backgroundOutsideColor = config.BackgroundOutside;
+        Color modeColor = config.ModeColor;
+        Color needleBaseColor = config.NeedleColor;
 
         // Background & frame
-        TronGradientTop.Color = BackgroundInsideColor;
-        TronGradientBottom.Color = BackgroundOutsideColor;
-        TronOuterStroke.Color = ModeColor;
-        TronInnerStroke.Color = DarkenColor(ModeColor, 85);
+        TronGradientTop.Color = backgroundInsideColor;
+        TronGradientBottom.Color = backgroundOutsideColor;
+        TronOuterStroke.Color = modeColor;
+        TronInnerStroke.Color = DarkenColor(modeColor, 85);
 
         // Needle colors
-        TronNeedleGradient1.Color = NeedleBaseColor;
-        TronNeedleGradient2.Color = DarkenColor(NeedleBaseColor, 85);
-        TronNeedleShadow1.Fill = new SolidColorBrush(Color.FromArgb(0x55, NeedleBaseColor.R, NeedleBaseColor.G, NeedleBaseColor.B));
-        TronNeedleShadow2.Fill = new SolidColorBrush(Color.FromArgb(0x33, NeedleBaseColor.R, NeedleBaseColor.G, NeedleBaseColor.B));
+        TronNeedleGradient1.Color = needleBaseColor;
+        TronNeedleGradient2.Color = DarkenColor(needleBaseColor, 85);
+        TronNeedleShadow1.Fill = new SolidColorBrush(Color.FromArgb(0x55, needleBaseColor.R, needleBaseColor.G, needleBaseColor.B));
+        TronNeedleShadow2.Fill = new SolidColorBrush(Color.FromArgb(0x33, needleBaseColor.R, needleBaseColor.G, needleBaseColor.B));
         TronShadowCanvas1.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Collapsed;
         TronShadowCanvas2.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Collapsed;
         NormalizeShadowsToNeedle(MeterDesignType.Tron, TronShadowCanvas2, TronNeedleMain,
             TronNeedleShadow1, TronNeedleShadow2, config.NeedleColor);
-        TronShaftFill.Color = DarkenColor(NeedleBaseColor, 85);
-        TronShaftStroke.Color = NeedleBaseColor;
+        TronShaftFill.Color = DarkenColor(needleBaseColor, 85);
+        TronShaftStroke.Color = needleBaseColor;
 
         // Text colors
-        TronModeText.Foreground = new SolidColorBrush(ModeColor);
-        TronValueText.Foreground = new SolidColorBrush(ModeColor);
+        TronModeText.Foreground = new SolidColorBrush(modeColor);
+        TronValueText.Foreground = new SolidColorBrush(modeColor);
 
         // Progress arc
         TronProgressArcBgStroke.Color = DarkenColor(config.ArcColor, 85);
         TronProgressArcGradient1.Color = config.ArcColor;
-        TronProgressArcGradient2.Color = NeedleBaseColor;
+        TronProgressArcGradient2.Color = needleBaseColor;
 
         // Grid, corners, and scale
-        DrawTronGrid(ModeColor);
-        DrawTronCorners(NeedleBaseColor);
+        DrawTronGrid(modeColor);
+        DrawTronCorners(needleBaseColor);
         DrawTronScale(config);
 
         // Initialize geometric background progress arcs
@@ -409,14 +409,14 @@ public partial class MeterControl : UserControl
         }
 
         // Emphasized horizontal lines
-        foreach (int r in new[] { 20, 35, 50, 65, 80 })
+        foreach (int y in new[] { 20, 35, 50, 65, 80 })
         {
             var line = new Line
             {
                 X1 = 0,
-                Y1 = r,
+                Y1 = y,
                 X2 = 92,
-                Y2 = r,
+                Y2 = y,
                 Stroke = new SolidColorBrush(color),
                 StrokeThickness = 0.2,
                 Opacity = 0.35
@@ -490,23 +490,23 @@ public partial class MeterControl : UserControl
 
     private void ApplyHyperspeedConfiguration(MeterConfiguration config)
     {
-        Color BackgroundInsideColor = config.BackgroundInside;
-        Color BackgroundOutsideColor = config.BackgroundOutside;
-        Color NeedleBaseColor = config.NeedleColor;
-        Color ModeColor = config.ModeColor;
+        Color backgroundInsideColor = config.BackgroundInside;
+        Color backgroundOutsideColor = config.BackgroundOutside;
+        Color needleBaseColor = config.NeedleColor;
+        Color modeColor = config.ModeColor;
 
         // Background
-        HyperGradientCenter.Color = BackgroundInsideColor;
-        HyperGradientMid.Color = DarkenColor(BackgroundInsideColor, 16);
-        HyperGradientEdge.Color = BackgroundOutsideColor;
+        HyperGradientCenter.Color = backgroundInsideColor;
+        HyperGradientMid.Color = DarkenColor(backgroundInsideColor, 16);
+        HyperGradientEdge.Color = backgroundOutsideColor;
 
         // Outer ring
-        HyperOuterRing.Color = NeedleBaseColor;
+        HyperOuterRing.Color = needleBaseColor;
 
         // Needle colors
         HyperNeedleGradient1.Color = Colors.White;
-        HyperNeedleGradient2.Color = NeedleBaseColor;
-        HyperNeedleGradient3.Color = ModeColor;
+        HyperNeedleGradient2.Color = needleBaseColor;
+        HyperNeedleGradient3.Color = modeColor;
         HyperspeedNeedleShadow1.Fill = new SolidColorBrush(Color.FromArgb(0x88, 0xFF, 0xFF, 0xFF));
         HyperspeedNeedleShadow2.Fill = new SolidColorBrush(Color.FromArgb(0x55, 0xFF, 0xFF, 0xFF));
         HyperspeedShadowCanvas1.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Collapsed;
@@ -515,17 +515,17 @@ public partial class MeterControl : UserControl
             HyperspeedNeedleShadow1, HyperspeedNeedleShadow2, config.NeedleColor);
 
         // Shaft
-        HyperShaftFill.Color = BackgroundOutsideColor;
-        HyperShaftStroke.Color = NeedleBaseColor;
+        HyperShaftFill.Color = backgroundOutsideColor;
+        HyperShaftStroke.Color = needleBaseColor;
 
         // Text
-        HyperspeedModeText.Foreground = new SolidColorBrush(NeedleBaseColor);
+        HyperspeedModeText.Foreground = new SolidColorBrush(needleBaseColor);
 
         // Progress arc
         HyperspeedProgressArcStroke.Color = config.ArcColor;
 
         // Outer rings and streaks
-        DrawHyperRings(NeedleBaseColor, ModeColor);
+        DrawHyperRings(needleBaseColor, modeColor);
         DrawHyperStreaks();
 
         // Scale

@@ -39,7 +39,7 @@ namespace ManyMeters.Controls
                 {
                     byte r = (byte)Math.Min(255, (int)(value * 2.55 * 1.2));
                     byte g = (byte)Math.Max(0, 255 - (int)(Math.Max(0, value - 50) * 5.1));
-                    byte b = (byte)0;
+                    byte b = 0;
                     tickColor = Color.FromRgb(r, g, b);
                 }
 
@@ -90,16 +90,14 @@ namespace ManyMeters.Controls
                 text.RenderTransform = new ScaleTransform(2.2, 2.2);
                 text.RenderTransformOrigin = new Point(1, 1);
 
-                var textTransform = text;
-
                 double textRadius = 31;
                 double angle = (startAngle + (i / 10.0) * angleRange) * Math.PI / 180;
                 double x = Math.Sin(angle) * textRadius + 50;
                 double y = -Math.Cos(angle) * textRadius + 50;
 
-                Canvas.SetLeft(textTransform, x);
-                Canvas.SetTop(textTransform, y);
-                RacingScaleCanvas.Children.Add(textTransform);
+                Canvas.SetLeft(text, x);
+                Canvas.SetTop(text, y);
+                RacingScaleCanvas.Children.Add(text);
             }
         }
 
@@ -194,17 +192,16 @@ namespace ManyMeters.Controls
                 text.RenderTransform = new ScaleTransform(2.3, 2.3);
                 text.RenderTransformOrigin = new Point(1, 1);
 
-                var textTransform = text;
-                textTransform.Effect = new DropShadowEffect { Color = Colors.Black, BlurRadius = 1, ShadowDepth = 0.5, Opacity = 0.5 };
+                text.Effect = new DropShadowEffect { Color = Colors.Black, BlurRadius = 1, ShadowDepth = 0.5, Opacity = 0.5 };
 
                 double textRadius = 30;
                 double angle = (startAngle + (i / 10.0) * angleRange) * Math.PI / 180;
                 double x = Math.Sin(angle) * textRadius + 50;
                 double y = -Math.Cos(angle) * textRadius + 50;
 
-                Canvas.SetLeft(textTransform, x);
-                Canvas.SetTop(textTransform, y);
-                CarbonScaleCanvas.Children.Add(textTransform);
+                Canvas.SetLeft(text, x);
+                Canvas.SetTop(text, y);
+                CarbonScaleCanvas.Children.Add(text);
             }
         }
 
@@ -293,7 +290,7 @@ namespace ManyMeters.Controls
             int redZone = config.RedZone;
             double angleRange = config.NeedleEndAngle - config.NeedleStartAngle;
             double startAngle = config.NeedleStartAngle;
-            var white = config.ModeColor;
+            var modeColor = config.ModeColor;
 
             for (double value = 0; value <= 100; value += 5)
             {
@@ -302,11 +299,11 @@ namespace ManyMeters.Controls
                     Width = value % 10 == 0 ? 2.5 : 1.5,
                     Height = value % 10 == 0 ? 8 : 5,
                 };
-                tick.Fill = new SolidColorBrush(value >= redZone ? config.ScaleRed : white);
+                tick.Fill = new SolidColorBrush(value >= redZone ? config.ScaleRed : modeColor);
 
                 if (value % 10 == 0)
                 {
-                    tick.Effect = new DropShadowEffect { Color = value >= redZone ? config.ScaleRed : white, BlurRadius = 8, ShadowDepth = 0, Opacity = 0.9 };
+                    tick.Effect = new DropShadowEffect { Color = value >= redZone ? config.ScaleRed : modeColor, BlurRadius = 8, ShadowDepth = 0, Opacity = 0.9 };
                 }
 
                 var tickTransform = new TransformGroup();
@@ -403,16 +400,14 @@ namespace ManyMeters.Controls
                 text.RenderTransform = new ScaleTransform(2.2, 2.2);
                 text.RenderTransformOrigin = new Point(1, 1);
 
-                var textTransform = text;
-
                 double textRadius = 30;
                 double angle = (startAngle + (i / 10.0) * angleRange) * Math.PI / 180;
                 double x = Math.Sin(angle) * textRadius + 50;
                 double y = -Math.Cos(angle) * textRadius + 50;
 
-                Canvas.SetLeft(textTransform, x);
-                Canvas.SetTop(textTransform, y);
-                TitaniumScaleCanvas.Children.Add(textTransform);
+                Canvas.SetLeft(text, x);
+                Canvas.SetTop(text, y);
+                TitaniumScaleCanvas.Children.Add(text);
             }
         }
 

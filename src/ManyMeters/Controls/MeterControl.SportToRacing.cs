@@ -25,18 +25,18 @@ public partial class MeterControl : UserControl
 
         // 更新指针颜色
         var baseColor = config.NeedleColor;
-        var light_color = LightenColor(baseColor, 119);
-        SportNeedleGradient1.Color = light_color;
+        var lightColor = LightenColor(baseColor, 119);
+        SportNeedleGradient1.Color = lightColor;
         SportNeedleGradient2.Color = LightenColor(baseColor, 51);
         SportNeedleGradient3.Color = baseColor;
 
         // 更新指针阴影
         SportNeedleShadow1.Fill = new SolidColorBrush(
-            Color.FromArgb(136, light_color.R, light_color.G, light_color.B));
+            Color.FromArgb(136, lightColor.R, lightColor.G, lightColor.B));
         SportNeedleShadow2.Fill = new SolidColorBrush(
             Color.FromArgb(85, LightenColor(baseColor, 51).R, LightenColor(baseColor, 51).G, LightenColor(baseColor, 51).B));
 
-        // 需求 4.7: 更新指针阴影可见性
+        // 更新指针阴影可见性
         SportShadowCanvas1.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Hidden;
         SportShadowCanvas2.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Hidden;
         NormalizeShadowsToNeedle(MeterDesignType.Sport, SportShadowCanvas2, SportNeedleMain,
@@ -93,7 +93,7 @@ public partial class MeterControl : UserControl
         double range = config.NeedleEndAngle - config.NeedleStartAngle;
         double startAngle = config.NeedleStartAngle;
 
-        var blueColor = config.ModeColor;
+        var modeColor = config.ModeColor;
 
         for (double i = 0; i <= 100; i += 5)
         {
@@ -101,7 +101,7 @@ public partial class MeterControl : UserControl
             {
                 Width = i % 10 == 0 ? 2.5 : 1.5,  // 刻度强化
                 Height = i % 10 == 0 ? 8 : 5,       // 刻度强化
-                Fill = new SolidColorBrush(i >= redZone ? config.ScaleRed : blueColor)
+                Fill = new SolidColorBrush(i >= redZone ? config.ScaleRed : modeColor)
             };
 
             // 添加阴影效果（每2个刻度，无动画）
@@ -109,7 +109,7 @@ public partial class MeterControl : UserControl
             {
                 marker.Effect = new System.Windows.Media.Effects.DropShadowEffect
                 {
-                    Color = i >= redZone ? config.ScaleRed : blueColor,
+                    Color = i >= redZone ? config.ScaleRed : modeColor,
                     BlurRadius = 6,
                     ShadowDepth = 0,
                     Opacity = 0.8
@@ -281,7 +281,7 @@ public partial class MeterControl : UserControl
         RetroNeedleShadow2.Fill = new SolidColorBrush(
             Color.FromArgb(85, needleColor.R, needleColor.G, needleColor.B));
 
-        // 需求 4.7: 更新指针阴影可见性
+        // 更新指针阴影可见性
         RetroShadowCanvas1.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Hidden;
         RetroShadowCanvas2.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Hidden;
         NormalizeShadowsToNeedle(MeterDesignType.Retro, RetroShadowCanvas2, RetroNeedleMain,
@@ -318,7 +318,7 @@ public partial class MeterControl : UserControl
         LuxuryNeedleShadow2.Fill = new SolidColorBrush(
             Color.FromArgb(85, baseColor.R, baseColor.G, baseColor.B));
 
-        // 需求 4.7: 更新指针阴影可见性
+        // 更新指针阴影可见性
         LuxuryShadowCanvas1.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Hidden;
         LuxuryShadowCanvas2.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Hidden;
         NormalizeShadowsToNeedle(MeterDesignType.Luxury, LuxuryShadowCanvas2, LuxuryNeedleMain,
@@ -359,7 +359,7 @@ public partial class MeterControl : UserControl
         EclipseNeedleShadow2.Fill = new SolidColorBrush(
             Color.FromArgb(51, baseColor.R, baseColor.G, baseColor.B));
 
-        // 需求 4.7: 更新指针阴影可见性
+        // 更新指针阴影可见性
         EclipseShadowCanvas1.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Hidden;
         EclipseShadowCanvas2.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Hidden;
         NormalizeShadowsToNeedle(MeterDesignType.Eclipse, EclipseShadowCanvas2, EclipseNeedleMain,
@@ -386,7 +386,7 @@ public partial class MeterControl : UserControl
         RacingNeedleShadow2.Fill = new SolidColorBrush(
             Color.FromArgb(51, needleColor.R, needleColor.G, needleColor.B));
 
-        // 需求 4.7: 更新指针阴影可见性
+        // 更新指针阴影可见性
         RacingShadowCanvas1.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Hidden;
         RacingShadowCanvas2.Visibility = config.NeedleShadow ? Visibility.Visible : Visibility.Hidden;
         NormalizeShadowsToNeedle(MeterDesignType.Racing, RacingShadowCanvas2, RacingNeedleMain,

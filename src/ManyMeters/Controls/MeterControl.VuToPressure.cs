@@ -261,9 +261,9 @@ public partial class MeterControl : UserControl
         {
             double segStartVal = i * segSweep;
             double segEndVal = (i + 1) * segSweep;
-            double innerAngle = startAngle + segStartVal / 100.0 * sweep;
-            double outerAngle = startAngle + segEndVal / 100.0 * sweep;
-            paths[i].Data = BuildArcGeometry(innerAngle, outerAngle, 42);
+            double segStartAngle = startAngle + segStartVal / 100.0 * sweep;
+            double segEndAngle = startAngle + segEndVal / 100.0 * sweep;
+            paths[i].Data = BuildArcGeometry(segStartAngle, segEndAngle, 42);
             paths[i].Stroke = new SolidColorBrush(RainbowColors[i]);
             paths[i].StrokeThickness = 3;
         }
@@ -496,7 +496,7 @@ public partial class MeterControl : UserControl
 
             var text = new TextBlock
             {
-                Text = ((int)i).ToString(),
+                Text = i.ToString(),
                 Foreground = new SolidColorBrush(isRedMark ? Color.FromRgb(0xFF, 0x52, 0x52) : Colors.White),
                 FontSize = 6.0,
                 FontWeight = FontWeights.Bold
