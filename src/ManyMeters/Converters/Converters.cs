@@ -14,16 +14,14 @@ public class EnumBoolConverter : IValueConverter
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
         if (value is null || parameter is null) return false;
-        var paramStr = parameter.ToString() ?? "";
-        return (value.ToString() ?? "").Equals(paramStr, StringComparison.OrdinalIgnoreCase);
+        return (value.ToString() ?? "").Equals(parameter.ToString() ?? "", StringComparison.OrdinalIgnoreCase);
     }
 
     public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
     {
         if (value is bool boolValue && boolValue && parameter is not null)
         {
-            var paramStr = parameter.ToString() ?? "";
-            return Enum.Parse(targetType, paramStr);
+            return Enum.Parse(targetType, parameter.ToString() ?? "");
         }
         return Binding.DoNothing;
     }

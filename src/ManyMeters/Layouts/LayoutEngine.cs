@@ -110,7 +110,7 @@ public class LayoutEngine : ILayoutEngine
     private List<Point> CalculateCompactPositions(LayoutDirection direction, int columns, int meterCount, double meterSize)
     {
         var positions = new List<Point>(meterCount);
-        const double massPulling = 0.85;
+        const double spacingRatio = 0.85;
 
         if (direction == LayoutDirection.Horizontal)
         {
@@ -119,13 +119,13 @@ public class LayoutEngine : ILayoutEngine
             for (int row = 0; row < rows && count < meterCount; row++)
             {
                 int metersInRow = Math.Min(columns, meterCount - count);
-                double rowOffsetX = (columns - metersInRow) * meterSize * massPulling / 2;
+                double rowOffsetX = (columns - metersInRow) * meterSize * spacingRatio / 2;
 
                 for (int col = 0; col < metersInRow; col++)
                 {
                     positions.Add(new Point(
-                        rowOffsetX + col * meterSize * massPulling,
-                        row * meterSize * massPulling));
+                        rowOffsetX + col * meterSize * spacingRatio,
+                        row * meterSize * spacingRatio));
                     count++;
                 }
             }
@@ -137,13 +137,13 @@ public class LayoutEngine : ILayoutEngine
             for (int col = 0; col < cols && count < meterCount; col++)
             {
                 int metersInCol = Math.Min(columns, meterCount - count);
-                double colOffsetY = (columns - metersInCol) * meterSize * massPulling / 2;
+                double colOffsetY = (columns - metersInCol) * meterSize * spacingRatio / 2;
 
                 for (int row = 0; row < metersInCol; row++)
                 {
                     positions.Add(new Point(
-                        col * meterSize * massPulling,
-                        colOffsetY + row * meterSize * massPulling));
+                        col * meterSize * spacingRatio,
+                        colOffsetY + row * meterSize * spacingRatio));
                     count++;
                 }
             }
@@ -156,7 +156,7 @@ public class LayoutEngine : ILayoutEngine
     private List<Point> CalculateStackedPositions(LayoutDirection direction, int columns, int meterCount, double meterSize)
     {
         var positions = new List<Point>(meterCount);
-        const double massPulling = 0.85;
+        const double spacingRatio = 0.85;
         var halfSize = meterSize / 2;
 
         if (direction == LayoutDirection.Horizontal)
@@ -174,7 +174,7 @@ public class LayoutEngine : ILayoutEngine
                 {
                     positions.Add(new Point(
                         stackOffsetX + rowOffsetX + col * meterSize,
-                        row * meterSize * massPulling));
+                        row * meterSize * spacingRatio));
                     count++;
                 }
             }
@@ -193,7 +193,7 @@ public class LayoutEngine : ILayoutEngine
                 for (int row = 0; row < metersInCol; row++)
                 {
                     positions.Add(new Point(
-                        col * meterSize * massPulling,
+                        col * meterSize * spacingRatio,
                         stackOffsetY + colOffsetY + row * meterSize));
                     count++;
                 }
@@ -244,7 +244,7 @@ public class LayoutEngine : ILayoutEngine
 
     private Size CalculateCompactSize(LayoutDirection direction, int columns, int meterCount, double meterSize)
     {
-        const double massPulling = 0.85;
+        const double spacingRatio = 0.85;
 
         if (direction == LayoutDirection.Horizontal)
         {
@@ -255,13 +255,13 @@ public class LayoutEngine : ILayoutEngine
             for (int row = 0; row < rows && count < meterCount; row++)
             {
                 int metersInRow = Math.Min(columns, meterCount - count);
-                double rowWidth = (columns - metersInRow) * meterSize * massPulling / 2 + (metersInRow - 1) * meterSize * massPulling + meterSize;
+                double rowWidth = (columns - metersInRow) * meterSize * spacingRatio / 2 + (metersInRow - 1) * meterSize * spacingRatio + meterSize;
 
                 totalWidth = Math.Max(totalWidth, rowWidth);
                 count += metersInRow;
             }
 
-            var totalHeight = (rows - 1) * meterSize * massPulling + meterSize;
+            var totalHeight = (rows - 1) * meterSize * spacingRatio + meterSize;
             return new Size(totalWidth, totalHeight);
         }
         else
@@ -273,20 +273,20 @@ public class LayoutEngine : ILayoutEngine
             for (int col = 0; col < cols && count < meterCount; col++)
             {
                 int metersInCol = Math.Min(columns, meterCount - count);
-                double colHeight = (columns - metersInCol) * meterSize * massPulling / 2 + (metersInCol - 1) * meterSize * massPulling + meterSize;
+                double colHeight = (columns - metersInCol) * meterSize * spacingRatio / 2 + (metersInCol - 1) * meterSize * spacingRatio + meterSize;
 
                 totalHeight = Math.Max(totalHeight, colHeight);
                 count += metersInCol;
             }
 
-            var totalWidth = (cols - 1) * meterSize * massPulling + meterSize;
+            var totalWidth = (cols - 1) * meterSize * spacingRatio + meterSize;
             return new Size(totalWidth, totalHeight);
         }
     }
 
     private Size CalculateStackedSize(LayoutDirection direction, int columns, int meterCount, double meterSize)
     {
-        const double massPulling = 0.85;
+        const double spacingRatio = 0.85;
         var halfSize = meterSize / 2;
 
         if (direction == LayoutDirection.Horizontal)
@@ -307,7 +307,7 @@ public class LayoutEngine : ILayoutEngine
                 count += metersInRow;
             }
 
-            var totalHeight = (rows - 1) * meterSize * massPulling + meterSize;
+            var totalHeight = (rows - 1) * meterSize * spacingRatio + meterSize;
             return new Size(totalWidth, totalHeight);
         }
         else
@@ -327,7 +327,7 @@ public class LayoutEngine : ILayoutEngine
                 count += metersInCol;
             }
 
-            var totalWidth = (cols - 1) * meterSize * massPulling + meterSize;
+            var totalWidth = (cols - 1) * meterSize * spacingRatio + meterSize;
             return new Size(totalWidth, totalHeight);
         }
     }

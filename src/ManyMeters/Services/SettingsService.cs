@@ -126,8 +126,7 @@ public class SettingsService : ISettingsService
         {
             try
             {
-                var info = new FileInfo(SettingsPath);
-                if (info.Length == 0)
+                if (new FileInfo(SettingsPath).Length == 0)
                 {
                     needsRestore = true;
                 }
@@ -163,8 +162,7 @@ public class SettingsService : ISettingsService
 
         try
         {
-            var info = new FileInfo(backupPath);
-            if (info.Length == 0)
+            if (new FileInfo(backupPath).Length == 0)
                 return false;
 
             var json = File.ReadAllText(backupPath);

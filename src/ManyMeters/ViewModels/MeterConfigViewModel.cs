@@ -231,9 +231,9 @@ public partial class MeterConfigViewModel : ObservableObject
     partial void OnDesignTypeChanged(MeterDesignType value)
     {
         Configuration.DesignType = value;
-        var savedNeedle = Configuration.NeedleColor;
+        var savedNeedleColor = Configuration.NeedleColor;
         _settingsService?.ApplyColorPreset((int)Configuration.SelectedColorPreset, Configuration);
-        Configuration.NeedleColor = savedNeedle;
+        Configuration.NeedleColor = savedNeedleColor;
         RefreshColors();
     }
     partial void OnNeedleTypeChanged(NeedleType value) => Configuration.NeedleType = value;
