@@ -214,7 +214,7 @@ public partial class MeterControl : UserControl
         double segSweep = 100.0 / 7.0;
         var segs = new[] { RainbowSeg0, RainbowSeg1, RainbowSeg2, RainbowSeg3,
                            RainbowSeg4, RainbowSeg5, RainbowSeg6 };
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < segs.Length; i++)
         {
             double segStart = i * segSweep;
             segs[i].Opacity = (value >= segStart) ? 1.0 : 0.18;
@@ -257,7 +257,7 @@ public partial class MeterControl : UserControl
         var paths = new[] { RainbowSeg0, RainbowSeg1, RainbowSeg2, RainbowSeg3,
                            RainbowSeg4, RainbowSeg5, RainbowSeg6 };
         double segSweep = 100.0 / 7.0;
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < paths.Length; i++)
         {
             double segStartVal = i * segSweep;
             double segEndVal = (i + 1) * segSweep;
