@@ -78,7 +78,7 @@ namespace ManyMeters.Controls
                 var g = (byte)Math.Max(0, 255 - (i * 25));
                 var b = (byte)0;
                 
-                var isRed = i >= 8; // Last 20% on 0-10 scale
+                var isRed = i * 10 >= redZone; // 0-10 scale against the configured red zone
                 var labelColor = isRed 
                     ? config.ScaleRed 
                     : Color.FromRgb(r, g, b);

@@ -117,11 +117,11 @@ namespace ManyMeters.Controls
 
             // Only update if needle moved more than 0.05 degrees
             bool needleMoved = Math.Abs(angle - _lastRenderedAngle) >= 0.05 || double.IsNaN(_lastRenderedAngle);
-            _lastRenderedAngle = angle;
 
             // Update main needle and shadow rotations (only if moved)
             if (needleMoved)
             {
+                _lastRenderedAngle = angle;
                 switch (config.DesignType)
                 {
                     case MeterDesignType.Classic:

@@ -77,7 +77,7 @@ namespace ManyMeters.Controls
             // Numéros
             for (int i = 0; i <= 10; i += 2)
             {
-                Color textColor = i >= 8 ? config.ScaleRed : Color.FromRgb((byte)(i * 28), (byte)(255 - i * 25), 0);
+                Color textColor = i * 10 >= redZone ? config.ScaleRed : Color.FromRgb((byte)(i * 28), (byte)(255 - i * 25), 0);
 
                 var text = new TextBlock
                 {
@@ -179,7 +179,7 @@ namespace ManyMeters.Controls
             // Numéros
             for (int i = 0; i <= 10; i += 2)
             {
-                Color textColor = i >= 8 ? config.ScaleRed : config.ScaleValue;
+                Color textColor = i * 10 >= redZone ? config.ScaleRed : config.ScaleValue;
 
                 var text = new TextBlock
                 {
