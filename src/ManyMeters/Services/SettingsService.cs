@@ -73,7 +73,8 @@ public class SettingsService : ISettingsService
         var oldDefault = System.Windows.Media.Color.FromRgb(0x00, 0xFF, 0xA6);
         foreach (var meter in Settings.Meters)
         {
-            if (meter.NeedleType == default(NeedleType))
+            bool deprecatedNeedle = meter.NeedleType == default(NeedleType);
+            if (deprecatedNeedle)
                 meter.NeedleType = NeedleType.Tapered;
 
             if (MeterDesignDefaults.HasArcColor(meter.DesignType) &&
@@ -84,7 +85,7 @@ public class SettingsService : ISettingsService
             }
 
             var desired = MeterDesignDefaults.GetDefaultNeedleType(meter.DesignType);
-            if (desired.HasValue && meter.NeedleType == NeedleType.Tapered)
+            if (desired.HasValue && deprecatedNeedle)
                 meter.NeedleType = desired.Value;
 
             // Apply design-specific color scheme for meters still using generic defaults
@@ -201,7 +202,7 @@ public class SettingsService : ISettingsService
             {
                 await Task.Delay(SaveDebounceMs, cts.Token).ConfigureAwait(false);
                 if (cts.IsCancellationRequested) return;
-                WriteJsonToDisk(json);
+                WriteJsonToDisk(json, cts.Token);
             }
             catch (OperationCanceledException) { }
             catch (Exception) { }
@@ -231,10 +232,12 @@ public class SettingsService : ISettingsService
         WriteJsonToDisk(json);
     }
 
-    private void WriteJsonToDisk(string json)
+    private void WriteJsonToDisk(string json, CancellationToken cancellation = default)
     {
         lock (_saveLock)
         {
+            // A debounced save cancelled while it waited (by a newer save) must not overwrite it
+            if (cancellation.IsCancellationRequested) return;
             try
             {
                 var dir = Path.GetDirectoryName(SettingsPath);
