@@ -45,6 +45,7 @@ public partial class MeterViewModel : ObservableObject
  Configuration = configuration;
  MetricName = metricName;
  MetricDescription = metricDescription;
+ OnPropertyChanged(nameof(MetricDescription));
  IsAvailable = isAvailable;
  }
 
